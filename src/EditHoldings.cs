@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using GenericDBManipulation;
-using GenericBL;
 using System.Xml.Serialization;
 using MFComp.Component;
 

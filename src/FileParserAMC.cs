@@ -525,7 +525,7 @@ namespace MFComp
                 object ret;
                 try
                 {
-                    ret = Convert.ToInt32(ObjGeneric.ExecuteScalar(strSQLQuery, out iErr, out strErrMsg));
+                    ret = Convert.ToInt32(ObjGeneric.ExecuteScalar(strSQLQuery, ref iErr, ref strErrMsg));
                 }
                 finally
                 {

@@ -154,7 +154,7 @@ namespace MFComp
                 strSqlQuery = "exec stp_GetErrorCodeCount '" + Utils.ReplaceApostrophe(strErrorCode) + "'";
                 try
                 {
-                    objExistanceGroupCode = ObjGeneric.ExecuteScalar(strSqlQuery, out iErrNum, out strErrMsg);
+                    objExistanceGroupCode = ObjGeneric.ExecuteScalar(strSqlQuery, ref iErrNum, ref strErrMsg);
                 }
                 finally
                 {
@@ -209,7 +209,7 @@ namespace MFComp
                 strSQLQuery = strSQLQuery + iAddEdit;
                 try
                 {
-                    iRecordAffected = Convert.ToInt32(ObjGeneric.ExecuteScalar(strSQLQuery, out iErr, out strErrMsg));
+                    iRecordAffected = Convert.ToInt32(ObjGeneric.ExecuteScalar(strSQLQuery, ref iErr, ref strErrMsg));
                 }
                 finally
                 {

@@ -4,7 +4,6 @@ using System.Text;
 using System.IO;
 using GenericDBManipulation;
 using MFComp.Component;
-using GenericBL;
 namespace MFComp
 {
 	public class FileParserSubOption:ParserCSV

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Web;
 
-using GenericBL;
 using iNetNetAUTH;
 using GenericDBManipulation;
 using RMSComp;

@@ -1,5 +1,4 @@
 using MFComp.Component;
-using MFComp.Database;
 using System;
 using System.Data;
 using System.IO;

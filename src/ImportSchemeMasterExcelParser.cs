@@ -5,7 +5,6 @@ using System.Web;
 using System;
 using System.Linq;
 using System.Text;
-using GenericBL;
 using MFComp.Component;
 
 namespace MFComp

@@ -809,7 +809,7 @@ namespace MFComp
                 dtSystematicTransaction = new DataTable();
                 try
                 {
-                    dtSystematicTransaction = oDataFetcher.ExecuteTable(str, out intErrorCode, out ErrorMessage, 0);
+                    dtSystematicTransaction = oDataFetcher.ExecuteTable(str, ref intErrorCode, ref ErrorMessage, 0);
                 }
                 finally
                 {

@@ -228,7 +228,7 @@ namespace MFComp
                 DataTable dt=new DataTable();
                 try
                 {
-                    dt=objData.ExecuteTable(strSql,ref intErrNo,ref strErrMsg);
+                    dt=objData.ExecuteTable(strSql,out intErrNo,out strErrMsg);
                 }
                 finally
                 {
@@ -338,7 +338,7 @@ namespace MFComp
                         DataTable dt=new DataTable();
                         try
                         {
-                            dt=objData.ExecuteTable(strSql,ref intErrNo,ref strErrMsg);
+                            dt=objData.ExecuteTable(strSql,out intErrNo,out strErrMsg);
                         }
                         finally
                         {

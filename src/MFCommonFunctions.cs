@@ -937,7 +937,7 @@ namespace MFComp
 
                 try
                 {
-                    objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
                 
@@ -989,7 +989,7 @@ namespace MFComp
 
                 try
                 {
-                    objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
                 
@@ -1041,7 +1041,7 @@ namespace MFComp
                 
                 try
                 {
-                    objds = objFetcher.ExecuteDataSet(strQuery, out iErrorCode, out strErrorMsg);
+                    objds = objFetcher.ExecuteDataSet(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
                 
@@ -1141,7 +1141,7 @@ namespace MFComp
 
                 try
                 {
-                    dsResult = objFetcher.ExecuteDataSet(strQuery, out iErrorCode, out strErrorMsg);
+                    dsResult = objFetcher.ExecuteDataSet(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
 
@@ -1270,7 +1270,7 @@ namespace MFComp
 
                 try
                 {
-                    objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
 
@@ -1321,7 +1321,7 @@ namespace MFComp
 
                 try
                 {
-                    objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
 
@@ -1371,7 +1371,7 @@ namespace MFComp
 
                 try
                 {
-                    objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
 
@@ -1422,7 +1422,7 @@ namespace MFComp
 
                 try
                 {
-                    dsResult = objFetcher.ExecuteDataSet(strQuery, out ierrorcode, out strerrormsg);
+                    dsResult = objFetcher.ExecuteDataSet(strQuery, ref ierrorcode, ref strerrormsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
 
@@ -1503,7 +1503,7 @@ namespace MFComp
 
                 try
                 {
-                    dsResult = objFetcher.ExecuteDataSet(strQuery, out ierrorcode, out strerrormsg);
+                    dsResult = objFetcher.ExecuteDataSet(strQuery, ref ierrorcode, ref strerrormsg);
                 }
                 finally { if (objFetcher != null && objFetcher.IsConnected) objFetcher.CloseConnection(); }
 
@@ -1768,7 +1768,7 @@ namespace MFComp
                 strQuery = "Exec stp_ValidateFolio '" + SqlSafe(strUserId) + "','" + SqlSafe(strAMCCode) + "','" + SqlSafe(strFoiloId) + "'";
                 try
                 {
-                    object objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    object objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
 
                     // The conversion runs before the connection is closed and before the error
                     // code is checked. A failed conversion goes to the outer catch and ends in -5.
@@ -1801,8 +1801,8 @@ namespace MFComp
             try
             {
                 string strQuery;
-                int iErrorCode;
-                string strErrorMsg;
+                int iErrorCode = 0;
+                string strErrorMsg = string.Empty;
                 string strCount = "";
 
                 GenericDBManipulation.DataFetcher objFetcher = new GenericDBManipulation.DataFetcher(WAConnString());
@@ -1812,7 +1812,7 @@ namespace MFComp
                 strQuery = "Exec stp_CheckUserIsActive '" + SqlSafe(strClientId) + "','" + SqlSafe(strAdminId) + "','Y','Y'";
                 try
                 {
-                    object objscalar = objFetcher.ExecuteScalar(strQuery, out iErrorCode, out strErrorMsg);
+                    object objscalar = objFetcher.ExecuteScalar(strQuery, ref iErrorCode, ref strErrorMsg);
                     // A null scalar throws here, and the method then returns false through the
                     // catch.
                     strCount = objscalar.ToString();

@@ -698,7 +698,7 @@ namespace MFComp
 				DataTable tblResults=new DataTable() ;
 				// The connection is closed whether or not the query throws; errors reported
 				// through intError are logged and do not throw.
-				try	{ tblResults = fetcher.ExecuteTable(strQry,out intError,out strErrorMessage,0); }
+				try	{ tblResults = fetcher.ExecuteTable(strQry,ref intError,ref strErrorMessage,0); }
 				finally {if (fetcher != null && fetcher.IsConnected) fetcher.CloseConnection(); }
 
 				// Failures are logged and never rethrown, so a caller cannot tell a failed load
@@ -812,7 +812,7 @@ namespace MFComp
 
 				strQry="Exec stp_GetSystematicTransactionDetails '" + strTransactionNo.Trim().Replace("'", "''") + "',"+ intMode+"";
 				DataTable tblResults=new DataTable() ;
-				try	{ tblResults = fetcher.ExecuteTable(strQry,out intError,out strErrorMessage,0); }
+				try	{ tblResults = fetcher.ExecuteTable(strQry,ref intError,ref strErrorMessage,0); }
 				finally {if (fetcher != null && fetcher.IsConnected) fetcher.CloseConnection(); }
 
 				if (intError !=0)
@@ -853,7 +853,7 @@ namespace MFComp
 
 				strQry="Exec stp_GetSystematicTransactionDetails '" + strTransactionNo.Trim().Replace("'", "''") + "',"+ intMode+"";
 				DataTable tblResults=new DataTable() ;
-				try	{ tblResults = fetcher.ExecuteTable(strQry,out intError,out strErrorMessage,0); }
+				try	{ tblResults = fetcher.ExecuteTable(strQry,ref intError,ref strErrorMessage,0); }
 				finally {if (fetcher != null && fetcher.IsConnected) fetcher.CloseConnection(); }
 
 				if (intError !=0)
@@ -892,7 +892,7 @@ namespace MFComp
 
                 strQry = "Exec stp_GetSystematicTransactionDetails '" + strTransactionNo.Trim().Replace("'", "''") + "'," + intMode + "";
                 DataTable tblResults = new DataTable();
-                try { tblResults = fetcher.ExecuteTable(strQry, out intError, out strErrorMessage, 0); }
+                try { tblResults = fetcher.ExecuteTable(strQry, ref intError, ref strErrorMessage, 0); }
                 finally { if (fetcher != null && fetcher.IsConnected) fetcher.CloseConnection(); }
 
                 if (intError != 0)
@@ -938,7 +938,7 @@ namespace MFComp
 
                 DataTable tblResults = new DataTable();
                 strQry = "Exec stp_GetTransactionMappedSwitchInDetails '" + strTransactionNo.Trim().Replace("'", "''") + "','SI'";
-                try { tblResults = fetcher.ExecuteTable(strQry, out intError, out strErrorMessage, 0); }
+                try { tblResults = fetcher.ExecuteTable(strQry, ref intError, ref strErrorMessage, 0); }
                 finally { if (fetcher != null && fetcher.IsConnected) fetcher.CloseConnection(); }
 
                 if (intError != 0)

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 
-using GenericBL;
-using WM;
 using GenericDBManipulation;
 using MFComp.Component;
 

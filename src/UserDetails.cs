@@ -57,6 +57,7 @@ namespace MFComp
 		private String strBankCity = String.Empty;
 		private String strAccountNo = String.Empty;
 		private String strAccountType = String.Empty;
+		private String strFolioNo = String.Empty;
 		private String strBrokerCode = String.Empty;
 		private String strSubBrokerCode = String.Empty;
 
@@ -239,6 +240,11 @@ namespace MFComp
 		public string AccountNo
 		{
 			get{return strAccountNo;}
+		}
+
+		public string FolioNo
+		{
+			get{return strFolioNo;}
 		}
 
 		public string AccountType

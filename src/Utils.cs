@@ -12,6 +12,15 @@ namespace MFComp
 {
     public class Utils
     {
+        /// <summary>
+        /// The order action carried in a request's Mode, as MFConstants' C_V_NEW_ORDER and C_V_MODIFY_ORDER.
+        /// </summary>
+        public enum TransactionMode
+        {
+            NEW = 1,
+            MODIFY = 2
+        }
+
         public static Hashtable LoadXmlData( string strFileName, string strNodeName )
         {
             XmlTextReader XMLFormat = new XmlTextReader( strFileName );
