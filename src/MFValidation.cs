@@ -757,7 +757,7 @@ namespace MFComp
 
                     //Checking if the gap between today and the given date is less than the given gap days.
                     
-                    if (Utils.Days_Between(DateTime.Today.ToString(), Utils.ConvertToNormalDate(strDate)) < intStartDaysGAP)
+                    if (Utils.Days_Between(DateTime.Today.ToString("MM-dd-yyyy"), Utils.ConvertToNormalDate(strDate)) < intStartDaysGAP)
                     {
                         strMessage = "Please maintain " + intStartDaysGAP + " days gap between today date and starting date.";
                         return false;
@@ -929,14 +929,14 @@ namespace MFComp
                     LogWriter.WriteLogEndUser(strTimeStamp, strFile,"For Scheme Code " + strSchemeCode + ":" + strColumnName + " is not Provided.Import Failed");
                     return false;
                 }
-                else if (Convert.ToDouble(strUnit.Trim()) < 0)
-                {                    
-                    LogWriter.WriteLogEndUser(strTimeStamp, strFile, "For Scheme Code " + strSchemeCode + ":" + strColumnName + " is negative.Import Failed");
-                    return false;
-                }
                 else if (!MFValidation.IsNumeric(strUnit.Trim()))
                 {                    
                     LogWriter.WriteLogEndUser(strTimeStamp, strFile, "For Scheme Code " + strSchemeCode + ":" + strColumnName + " is not a numeric value.Import Failed");
+                    return false;
+                }
+                else if (Convert.ToDouble(strUnit.Trim()) < 0)
+                {                    
+                    LogWriter.WriteLogEndUser(strTimeStamp, strFile, "For Scheme Code " + strSchemeCode + ":" + strColumnName + " is negative.Import Failed");
                     return false;
                 }
                 
