@@ -44,7 +44,7 @@ namespace MFComp
 					if(strRecord=="")
 					{
 						FailedRecords++;
-                        LogWriter.WriteLogEndUser(TimeStamp,"Import RTA","All fields are blank in record. Import Failed");
+                        LogWriter.WriteLogEndUser(TimeStamp,"Import Error Code","All fields are blank in record. Import Failed");
 					}
 					else
 					{
@@ -237,8 +237,8 @@ namespace MFComp
                         else if (iRecordAffected == -2)
                         {
                             FailedRecords++;
-                            LogWriter.WriteLog("ErrorCodeMaster.cs", "btnSave_Click()", "For ERROR Code " + htFileData["ERRORCODECODE"].ToString() + " : Record for this ERROR code already exists.", "MF");
-                            LogWriter.WriteLogEndUser(TimeStamp,"Import Error Code ","For ERROR Code "+ htFileData["ERRORCODECODE"].ToString() +": Record for this ERROR code already exists.Import Failed");
+                            LogWriter.WriteLog("ErrorCodeMaster.cs", "btnSave_Click()", "For ERROR Code " + htFileData["ERRORCODECODE"].ToString() + " : Record for this ERROR Description already exists.", "MF");
+                            LogWriter.WriteLogEndUser(TimeStamp,"Import Error Code ","For ERROR Code "+ htFileData["ERRORCODECODE"].ToString() +": Record for this ERROR Description already exists.Import Failed");
                         }
                         else
                         {
@@ -250,8 +250,8 @@ namespace MFComp
                         if(iRecordAffected == -3)
                         {
                             FailedRecords++;
-                            LogWriter.WriteLog("ErrorCodeMaster.cs", "btnSave_Click()", "For ERROR Code " + htFileData["ERRORCODECODE"].ToString() + ": Record for this ERROR code already exists.","MF");
-                            LogWriter.WriteLogEndUser(TimeStamp, "Import Error Code ", "For ERROR Code " + htFileData["ERRORCODECODE"].ToString() + ": Record for this ERROR code already exists.Import Failed");
+                            LogWriter.WriteLog("ErrorCodeMaster.cs", "btnSave_Click()", "For ERROR Code " + htFileData["ERRORCODECODE"].ToString() + ": Record for this ERROR Description already exists.","MF");
+                            LogWriter.WriteLogEndUser(TimeStamp, "Import Error Code ", "For ERROR Code " + htFileData["ERRORCODECODE"].ToString() + ": Record for this ERROR Description already exists.Import Failed");
                         }
                         else
                         {

@@ -54,15 +54,15 @@ namespace MFComp
 
                     TotalRecords++;
 
-                    // A blank line is flagged but still split and checked below, so its field
-                    // lookups can throw and end the whole import in the catch.
+                    // A blank line is flagged, then split into empty fields and checked below, so the
+                    // per-field "not Provided" messages are added after this one.
                     if (strInputStream == "")
                     {
                         sw.Append("\r\n- All fields are blank in record.");
                         boolImport = false;
                     }
 
-                    strValues = Utils.SplitCsv(strInputStream);
+                    strValues = Utils.SplitCsv(strInputStream == "" ? new string(',', htFileFormatData.Count) : strInputStream);
 
                     htFileData = new Hashtable();
 

@@ -69,7 +69,7 @@ namespace MFComp
 					}
 				
 				
-					strTokens = Utils.SplitCsv ( strFileData );
+					strTokens = Utils.SplitCsv ( strFileData == "" ? new string(',', htFileFormatData.Count) : strFileData );
 				
                     htFileData = new Hashtable();
 

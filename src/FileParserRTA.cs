@@ -64,7 +64,7 @@ namespace MFComp
                         IsValidRec = false;
                     }
 
-                    SplittedLine = Utils.SplitCsv(strLine);
+                    SplittedLine = Utils.SplitCsv(strLine == "" ? new string(',', htFileFormatData.Count) : strLine);
                     htFileData = new Hashtable();
 
                     nIndex = int.Parse(htFileFormatData["RTACODE"].ToString());

@@ -62,15 +62,13 @@ namespace MFComp
               
 
                     TotalRecords++; //Total Records Validated
-                    // A blank line is still split and indexed below. Unless the split returns
-                    // enough elements, the index fails and the whole import stops in the outer
-                    // catch.
+                    // A blank line is split into empty fields, so it fails the checks below.
                     if (sData == "")
                     {
                         sbFlagMsg.Append("\r\n- All fields are blank in record.");
                         bFlag = false;
                     }
-                    saValues = Utils.SplitCsv(sData);
+                    saValues = Utils.SplitCsv(sData == "" ? new string(',', htFileFormatData.Count) : sData);
                     htFileData = new Hashtable();
 
                     intColumnNo = int.Parse(htFileFormatData["SCHEMENAME"].ToString());
@@ -130,8 +128,9 @@ namespace MFComp
 
                             DataTable dtTmpRecord = new DataTable();
 
-                            // A new DataFetcher is created for each valid row, and only the last
-                            // one is closed in finally.
+                            // A new DataFetcher is created for each valid row; the previous row's
+                            // one is closed first, and the last one in finally.
+                            if (ObjGeneric != null && ObjGeneric.IsConnected) ObjGeneric.CloseConnection();
                             ObjGeneric = new DataFetcher(MFCommonFunctions.MFConnString());
 
                             strSQLSelect = "exec stp_GetSchemeListSchemeWise '" + EscapeSql(strAMCCode.Trim()) + "','" + strSchemeName.Trim() + "'";

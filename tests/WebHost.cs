@@ -5,6 +5,9 @@ using System.Web.Hosting;
 using System.Web.SessionState;
 using Xunit;
 
+// One page at a time: the library's log writer is one static writer shared by all requests.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MFComp.Tests
 {
     /// <summary>
