@@ -44,34 +44,31 @@ namespace GenericDBManipulation
             return new string[] { strDatabase, objBuilder.ConnectionString };
         }
 
-        private SqlCommand Command(string strQuery)
+        /// <summary>Runs the query on the open connection; on failure gives objFailed.</summary>
+        private T Run<T>(string strQuery, Func<SqlCommand, T> fnRun, T objFailed, ref int iErrorCode, ref string strErrorMsg)
         {
-            if (objConnection.State == ConnectionState.Closed)
-                objConnection.Open();
-            return new SqlCommand(strQuery, objConnection) { CommandTimeout = CommandTimeOut };
-        }
-
-        private static void Fail(Exception ex, out int iErrorCode, out string strErrorMsg)
-        {
-            SqlException objSqlEx = ex as SqlException;
-            iErrorCode = objSqlEx != null && objSqlEx.Number != 0 ? objSqlEx.Number : -1;
-            strErrorMsg = ex.Message;
+            try
+            {
+                if (objConnection.State == ConnectionState.Closed)
+                    objConnection.Open();
+                T objResult = fnRun(new SqlCommand(strQuery, objConnection) { CommandTimeout = CommandTimeOut });
+                iErrorCode = 0;
+                strErrorMsg = string.Empty;
+                return objResult;
+            }
+            catch (Exception ex)
+            {
+                SqlException objSqlEx = ex as SqlException;
+                iErrorCode = objSqlEx != null && objSqlEx.Number != 0 ? objSqlEx.Number : -1;
+                strErrorMsg = ex.Message;
+                return objFailed;
+            }
         }
 
         public DataSet ExecuteDataSet(string strQuery, ref int iErrorCode, ref string strErrorMsg)
         {
-            DataSet dsResult = new DataSet();
-            try
-            {
-                new SqlDataAdapter(Command(strQuery)).Fill(dsResult);
-                iErrorCode = 0;
-                strErrorMsg = string.Empty;
-            }
-            catch (Exception ex)
-            {
-                Fail(ex, out iErrorCode, out strErrorMsg);
-            }
-            return dsResult;
+            return Run(strQuery, c => { DataSet dsResult = new DataSet(); new SqlDataAdapter(c).Fill(dsResult); return dsResult; },
+                new DataSet(), ref iErrorCode, ref strErrorMsg);
         }
 
         public DataTable ExecuteTable(string strQuery, out int iErrorCode, out string strErrorMsg)
@@ -93,35 +90,13 @@ namespace GenericDBManipulation
 
         public object ExecuteScalar(string strQuery, ref int iErrorCode, ref string strErrorMsg)
         {
-            try
-            {
-                object objResult = Command(strQuery).ExecuteScalar();
-                iErrorCode = 0;
-                strErrorMsg = string.Empty;
-                return objResult;
-            }
-            catch (Exception ex)
-            {
-                Fail(ex, out iErrorCode, out strErrorMsg);
-                return null;
-            }
+            return Run(strQuery, c => c.ExecuteScalar(), null, ref iErrorCode, ref strErrorMsg);
         }
 
         /// <summary>Runs a statement and gives the rows it affected (-1 on failure).</summary>
         public int ExecuteQuery(string strQuery, ref int iErrorCode, ref string strErrorMsg)
         {
-            try
-            {
-                int iRows = Command(strQuery).ExecuteNonQuery();
-                iErrorCode = 0;
-                strErrorMsg = string.Empty;
-                return iRows;
-            }
-            catch (Exception ex)
-            {
-                Fail(ex, out iErrorCode, out strErrorMsg);
-                return -1;
-            }
+            return Run(strQuery, c => c.ExecuteNonQuery(), -1, ref iErrorCode, ref strErrorMsg);
         }
     }
 }
