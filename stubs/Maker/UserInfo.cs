@@ -6,7 +6,6 @@ namespace iNetNetAUTH
 {
     public class UserInfo
     {
-        public string UserId;
         public string MFConString;
         public string WEBADMINConString;
         public string OMConString;
@@ -17,7 +16,6 @@ namespace iNetNetAUTH
         {
             return new UserInfo
             {
-                UserId = strUserId,
                 MFConString = ConfigurationManager.AppSettings["MFConString"],
                 WEBADMINConString = ConfigurationManager.AppSettings["WEBADMINConString"],
                 OMConString = ConfigurationManager.AppSettings["OMConString"],

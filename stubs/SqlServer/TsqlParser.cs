@@ -1,5 +1,6 @@
 // Stand-in for SQL Server: reads the T-SQL that the code sends. A batch is a sequence of
-// `exec proc arg, @name=arg, …` and `use db` statements (a batch may open with a call without exec); anything else (SET …) is skipped.
+// `exec proc arg, @name=arg, …` and `use db` statements (a batch may open with a call without
+// exec); anything else (SET …) is skipped.
 // Values: 'text' / N'text' ('' inside), numbers, NULL and @variables (RPC parameters).
 using System.Globalization;
 using System.Text;
