@@ -1861,6 +1861,14 @@ namespace MFComp
                             }
                         }
                     }
+                    // No product of the priority list covered the shortfall (none listed, or only
+                    // the mutual fund itself), so nothing was debited.
+                    if (strResponseFundAllocation == string.Empty)
+                    {
+                        oTransactionError.strErrorCode = MFErrorCodes.STR_INSUFFICIENT_FUND;
+                        oTransactionError.strErrorMessage = MFErrorCodes.STR_INSUFFICIENT_FUND_TEXT;
+                        return oTransactionError;
+                    }
                 }
                 else
                 {
