@@ -19,7 +19,7 @@ CREATE TABLE tblAMCMaster (
 -- One broker code and AMC user code per AMC (read back by stp_GetBrokerCode).
 CREATE TABLE tblBrokerCode (
   sAMCCode VARCHAR(15) PRIMARY KEY, sBrokerCode VARCHAR(20) NOT NULL, sAMCUserCode VARCHAR(10) NOT NULL,
-  sRemittanceCode VARCHAR(2) NOT NULL DEFAULT '');
+  sRemittanceCode TEXT NOT NULL DEFAULT '');
 
 CREATE TABLE tblErrorCode (
   sErrorCode VARCHAR(15) PRIMARY KEY, sErrorDescription VARCHAR(50) NOT NULL UNIQUE, nStatus INT NOT NULL);
@@ -103,16 +103,26 @@ BEGIN
   END IF;
 END$$
 
+CREATE PROCEDURE stp_GetAMCViewDetails(IN AMCCode VARCHAR(15))
+BEGIN
+  SELECT * FROM tblAMCMaster WHERE sAMCCode = AMCCode;
+END$$
+
 CREATE PROCEDURE stp_GetBrokerCodeCount(IN AMCCode VARCHAR(15))
 BEGIN
   SELECT COUNT(*) FROM tblBrokerCode WHERE sAMCCode = AMCCode;
 END$$
 
 CREATE PROCEDURE stp_InsertUpdateBrokerCode(IN AMCCode VARCHAR(15), IN BrokerCode VARCHAR(20), IN AMCUserCode VARCHAR(10),
-  IN RemittanceCode VARCHAR(2))
+  IN RemittanceCode TEXT)
 BEGIN
   INSERT INTO tblBrokerCode VALUES (AMCCode, BrokerCode, AMCUserCode, RemittanceCode)
     ON DUPLICATE KEY UPDATE sBrokerCode = BrokerCode, sAMCUserCode = AMCUserCode, sRemittanceCode = RemittanceCode;
+END$$
+
+CREATE PROCEDURE stp_GetBrokerCode(IN AMCCode VARCHAR(15))
+BEGIN
+  SELECT sAMCCode, sBrokerCode, sAMCUserCode, sRemittanceCode FROM tblBrokerCode WHERE sAMCCode = AMCCode;
 END$$
 
 CREATE PROCEDURE stp_GetErrorCodeCount(IN ErrorCode VARCHAR(15))
@@ -132,6 +142,12 @@ BEGIN
     UPDATE tblErrorCode SET sErrorDescription = ErrorDescription, nStatus = Status WHERE sErrorCode = ErrorCode;
     SELECT 0;
   END IF;
+END$$
+
+-- '' lists every code.
+CREATE PROCEDURE stp_GetErrorCodeMaster(IN ErrorCode VARCHAR(15))
+BEGIN
+  SELECT sErrorCode, sErrorDescription, nStatus FROM tblErrorCode WHERE ErrorCode IN ('', sErrorCode) ORDER BY sErrorCode;
 END$$
 
 -- The date comes as the CSV has it, month first (M/D/YYYY); mode 1 = add, 2 = edit.

@@ -15,7 +15,7 @@ namespace MFComp.Tests
         /// Uploads the CSV lines with the master's parser (FileParser + master) as a page does; gives
         /// "total/success/failed" and the user log of the upload.
         /// </summary>
-        private static string[] Upload(string strMaster, string strAMCCode, params string[] arrLines)
+        internal static string[] Upload(string strMaster, string strAMCCode, params string[] arrLines)
         {
             return WebHost.Instance.Page(new[] { strMaster, strAMCCode, string.Join("\n", arrLines) }, a =>
             {
@@ -46,23 +46,23 @@ namespace MFComp.Tests
         }
 
         /// <summary>Unique letters (codes and names of the masters allow no digits).</summary>
-        private static string Letters(int iLength = 10)
+        internal static string Letters(int iLength = 10)
         {
             return new string(Guid.NewGuid().ToString("N").Take(iLength).Select(c => (char)('A' + Convert.ToInt32(c.ToString(), 16))).ToArray());
         }
 
-        private static string RtaRow(string strRTACode)
+        internal static string RtaRow(string strRTACode)
         {
             return strRTACode + ",Registrar " + Letters() + ",\"12, Main Road\",,,Pune,Maharashtra,411001,020-2345 6789,,,info@registrar.com,www.registrar.com,1";
         }
 
-        private static string AmcRow(string strAMCCode, string strRTACode)
+        internal static string AmcRow(string strAMCCode, string strRTACode)
         {
             return strAMCCode + ",AB,Fund House " + Letters() + "," + strRTACode + ",1 Fund Street,,,Mumbai,Maharashtra,400001,022-2345,,,ops@fund.com,www.fund.com,Trust Co,A Chairman,Sponsor Co,1,Y";
         }
 
         /// <summary>An AMC of a new RTA, both placed through their uploads.</summary>
-        private static string NewAmc()
+        internal static string NewAmc()
         {
             string strRTACode = "R" + Letters(), strAMCCode = "A" + Letters();
             Assert.Equal("1/1/0", Upload("RTA", null, RtaRow(strRTACode))[0]);
@@ -105,8 +105,8 @@ namespace MFComp.Tests
             Assert.Contains("- Invalid AMC Code.AMC Code does not exist in system.", arrResult[1]);
             Assert.True(Find("FileParserBrokerCode", "FindAMCCode", strAMCCode));
             Assert.False(Find("FileParserBrokerCode", "FindAMCCode", strOther));
-            Assert.Equal("1/1/0", Upload("BrokerCode", null, strAMCCode + ",ARN-5678,U9,")[0]);
-            Assert.True(Find("FileParserBrokerCode", "FindAMCCode", strAMCCode));
+            Assert.Equal("1/1/0", Upload("BrokerCode", null, strAMCCode + ",ARN-5678,U9,REM01")[0]);
+            Assert.Equal("ARN-5678\tU9\tREM01\n", Database.Sql("SELECT sBrokerCode, sAMCUserCode, sRemittanceCode FROM tblBrokerCode WHERE sAMCCode = '" + strAMCCode + "'"));
         }
 
         [Fact]
