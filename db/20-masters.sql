@@ -1,6 +1,6 @@
 -- The masters uploaded from CSV (jobs J1-J10): RTA, AMC, broker codes, error codes, non-business
 -- days, plans, options, sub-options, payout mechanisms (with the web-admin bank master they are
--- checked against) and the scheme bank accounts, kept on the minimal scheme table.
+-- checked against) and the scheme bank accounts, kept on the scheme master (db/40-schemes.sql).
 -- Upserts with a mode: 1 = add (SELECT -1 code exists, -2 name exists), 0 = edit (-3 name used by
 -- another code); 0 = done. Count procedures SELECT the number of rows with the code.
 
@@ -41,11 +41,6 @@ CREATE TABLE tblPayoutMaster (
   sAMCCode VARCHAR(15) NOT NULL, sPAYMEC VARCHAR(7) NOT NULL, sPAYMECDesc VARCHAR(100) NOT NULL,
   sBankId VARCHAR(15) NOT NULL DEFAULT '', sDefault CHAR(1) NOT NULL DEFAULT '', sPAYMECBankCode VARCHAR(15) NOT NULL DEFAULT '',
   PRIMARY KEY (sAMCCode, sPAYMEC, sBankId));
-
--- The minimal scheme master (the scheme-master job adds its columns), with the deposit account.
-CREATE TABLE tblSchemeMaster (
-  sSchemeCode VARCHAR(30) PRIMARY KEY, sAMCCode VARCHAR(15) NOT NULL, sAMCSchemeCode VARCHAR(30) NOT NULL DEFAULT '', sSchemeName VARCHAR(200) NOT NULL,
-  sSchemeBankName VARCHAR(100) NOT NULL DEFAULT '', sSchemeBankAccountNo VARCHAR(50) NOT NULL DEFAULT '');
 
 DELIMITER $$
 

@@ -269,6 +269,7 @@ namespace MFComp
                 clsScheme.LockInPeriod = Utils.ReplaceApostrophe(clsScheme.LockInPeriod);
                 clsScheme.HoldingMode = Utils.ReplaceApostrophe(clsScheme.HoldingMode);
                 clsScheme.OpenCloseType = Utils.ReplaceApostrophe(clsScheme.OpenCloseType);
+                clsScheme.TermsCondition = Utils.ReplaceApostrophe(clsScheme.TermsCondition);
 
                 clsScheme.LaunchDate = Convert.ToDateTime(clsScheme.LaunchDate).ToString("dd-MMM-yyyy");
                 if (clsScheme.LaunchDate == "01-Jan-1980") clsScheme.LaunchDate = "";
@@ -278,7 +279,7 @@ namespace MFComp
                 if (Convert.ToDecimal(clsScheme.UnitFaceValue) == 0) clsScheme.UnitFaceValue = "";
 
                 if (clsScheme.PurchaseFlag == "1") clsScheme.PurchaseFlag = "Y"; else { clsScheme.PurchaseFlag = "N"; clsScheme.IntialPurchaseAmount = "NA"; clsScheme.MinInitialMultiplesAmount = "NA"; clsScheme.MinPurchaseAmountForNewInvestors = "NA"; clsScheme.PurchaseMultiplesAmountForNewInvestors = "NA"; clsScheme.AddInInvestmentAmountForExistingInvestors = "NA"; clsScheme.AdditionAllInvestmentMultiplesForExistingInvestors = "NA"; }
-                if (clsScheme.RedeemFlag == "1") clsScheme.RedeemFlag = "Y"; else { clsScheme.RedeemFlag = "NA"; clsScheme.MinRedeemAmount = "NA"; clsScheme.RedeemMultiplesAmount = "NA"; clsScheme.MinBalanceAmount = "NA"; clsScheme.MinRedeemUnits = "NA"; clsScheme.RedeemMultiplesUnits = "NA"; clsScheme.MinBalanceUnits = "NA"; } 
+                if (clsScheme.RedeemFlag == "1") clsScheme.RedeemFlag = "Y"; else { clsScheme.RedeemFlag = "N"; clsScheme.MinRedeemAmount = "NA"; clsScheme.RedeemMultiplesAmount = "NA"; clsScheme.MinBalanceAmount = "NA"; clsScheme.MinRedeemUnits = "NA"; clsScheme.RedeemMultiplesUnits = "NA"; clsScheme.MinBalanceUnits = "NA"; } 
                 
                 if (clsScheme.SIPFlag == "1")
                 {

@@ -2171,9 +2171,9 @@ namespace MFComp
                 if (Utils.constainsNA(strSTPFortnightlyStartingDate))
                     strSTPFortnightlyStartingDate = "";
 
-                // STP start dates are not run through date extraction here; each source case below
-                // does it, because some sources build the STP frequency from the raw date fields
-                // first.
+                // STP start dates are not run through date extraction here, because some sources
+                // build the STP frequency from the raw date fields first; it runs after the source
+                // cases below (again for the cases that already did it, which gives the same text).
                 intSTPMonthlyMinAmt = Utils.ConvertAmountDBFormat(intSTPMonthlyMinAmt);
                 intSTPQuarterlyMinAmt = Utils.ConvertAmountDBFormat(intSTPQuarterlyMinAmt);
                 intSTPWeeklyMinAmt = Utils.ConvertAmountDBFormat(intSTPWeeklyMinAmt);
@@ -2426,9 +2426,9 @@ namespace MFComp
                         else intDivReInvestFlag = "0";
 
                         // Source text such as "Monthly or Quarterly" becomes "Monthly/Quarterly":
-                        // "or" is replaced and then all spaces removed. The replace is
-                        // case-sensitive.
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        // " or " is replaced (with its spaces, so "Fortnightly" keeps its "or") and
+                        // then all spaces removed. The replace is case-sensitive.
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
                         // When SWP is available, all three named frequencies are assumed, since no
                         // SWP frequency is derived from the source here.
@@ -2563,7 +2563,7 @@ namespace MFComp
                         if (intDivReInvestFlag.Trim().ToUpper() == "Y") intDivReInvestFlag = "1"; else if(intDivReInvestFlag.Trim().ToUpper() == "N") intDivReInvestFlag = "0";
                         else intDivReInvestFlag = "0";
 
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
 
                         if (intSWPFlag == "1")
@@ -2664,7 +2664,7 @@ namespace MFComp
                         if (intRedeemFlag.Trim().ToUpper() == "YES") intRedeemFlag = "1"; else intRedeemFlag = "0";
                         if (intSIPFlag.Trim().ToUpper() == "YES") intSIPFlag = "1"; else intSIPFlag = "0";
                         if (intSWPFlag.Trim().ToUpper() == "YES") intSWPFlag = "1"; else intSWPFlag = "0";
-                        if (intSTPFlag.Trim() == "Y") intSTPFlag = "1"; else intSTPFlag = "0";
+                        if (intSTPFlag.Trim().ToUpper() == "YES") intSTPFlag = "1"; else intSTPFlag = "0";
                         if (intSwitchFlag.Trim().ToUpper() == "YES") intSwitchFlag = "1"; else intSwitchFlag = "0";
                         
                         if (intSWPFixAppFlag.Trim().ToUpper() == "YES")
@@ -2931,7 +2931,7 @@ namespace MFComp
                         if (intDivReInvestFlag.Trim().ToUpper() == "Y") intDivReInvestFlag = "1"; else if(intDivReInvestFlag.Trim().ToUpper() == "N") intDivReInvestFlag = "0";
                         else intDivReInvestFlag = "0";
 
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
 
                         //SIPMaxDues
@@ -3065,7 +3065,7 @@ namespace MFComp
                         if (Utils.constainsNA(strRemark))
                             strRemark = "";
 
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
 
                         if (intSWPFixAppFlag.Trim().ToUpper() == "Y")
@@ -3167,7 +3167,7 @@ namespace MFComp
                         else
                             intSwitchFlag = "0";
 
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
 
                         if (intSWPFixAppFlag.Trim().ToUpper() == "Y")
@@ -3563,7 +3563,7 @@ namespace MFComp
                         else
                             intSTPFlag = "0";
 
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
 
                         if (intSWPFixAppFlag.Trim().ToUpper() == "Y")
@@ -3636,7 +3636,7 @@ namespace MFComp
                         else
                             intSTPFlag = "0";
 
-                        strSIPFreq = strSIPFreq.Replace("or", "/");
+                        strSIPFreq = strSIPFreq.Replace(" or ", "/");
                         strSIPFreq = strSIPFreq.Replace(" ", "");
 
                         if (intSWPFixAppFlag.Trim().ToUpper() == "Y")
@@ -3854,6 +3854,15 @@ namespace MFComp
                     #endregion
                     default: break;
                 }
+
+                if (strSTPMonthlyStartingDate != "")
+                    strSTPMonthlyStartingDate = Utils.ExtractDates(strSTPMonthlyStartingDate);
+                if (strSTPQuarterlyStartingDate != "")
+                    strSTPQuarterlyStartingDate = Utils.ExtractDates(strSTPQuarterlyStartingDate);
+                if (strSTPWeeklyStartingDate != "")
+                    strSTPWeeklyStartingDate = Utils.ExtractDates(strSTPWeeklyStartingDate);
+                if (strSTPFortnightlyStartingDate != "")
+                    strSTPFortnightlyStartingDate = Utils.ExtractDates(strSTPFortnightlyStartingDate);
 
                 // Upper-cased last so that the source prefix added at the start is included.
                 strSchemeCode =strSchemeCode.ToUpper();

@@ -612,9 +612,11 @@ namespace MFComp
             catch (Exception e)
             {
                 // The developer log gets only the exception message, and the end user gets a
-                // generic message. This path returns false without adding the row-number header.
+                // generic message. This path counts the row as failed without adding the
+                // row-number header.
                 LogWriter.WriteLog("ImportSchemeMasterExcelParser.cs", "ValidateSchemeDetails", e.Message, "MF");
                 LogWriter.WriteLogEndUser(this.TimeStamp, "An Error occurred while processing Import.");
+                FailedRecords++;
                 return false;
             }
         }

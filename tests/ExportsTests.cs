@@ -8,14 +8,13 @@ namespace MFComp.Tests
     /// <summary>The Excel and dBASE exports, read back through the library's own readers.</summary>
     public class ExportsTests
     {
-        /// <summary>J37: the scheme rows come from the scheme master import (J11); they are placed directly here.</summary>
+        /// <summary>J37: the schemes are placed through the scheme master import (J11).</summary>
         [Fact]
         public void SchemeBankDetailsReportListsTheAccountsOfTheAMCsSchemes()
         {
             string strAMCCode = "B" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
-            Database.Sql("INSERT INTO tblSchemeMaster (sSchemeCode, sAMCCode, sAMCSchemeCode, sSchemeName, sSchemeBankName, sSchemeBankAccountNo) VALUES ('"
-                + strAMCCode + "G', '" + strAMCCode + "', 'EQG', 'EQUITY GROWTH', 'STATE BANK', '00123'), ('"
-                + strAMCCode + "D', '" + strAMCCode + "', 'EQD', 'EQUITY DIVIDEND', 'CITY BANK', '00456')");
+            SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "G", "AMCSchemeCode=EQG", "SchemeName=Equity Growth", "SchemeBank=STATE BANK", "SchemeBankAccountNo=00123");
+            SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "D", "AMCSchemeCode=EQD", "SchemeName=Equity Dividend", "SchemeBank=CITY BANK", "SchemeBankAccountNo=00456");
             string strFile = Path.Combine(Path.GetTempPath(), strAMCCode + ".xls");
 
             string[] arrResult = WebHost.Instance.Page(new[] { strAMCCode, strFile }, a =>

@@ -170,13 +170,14 @@ namespace MFComp.Tests
             Assert.Equal(new[] { "CHEQUE|CHEQUE|N|", "NEFT|NEFT TRANSFER|N|NEFT01" }, arrRows);
         }
 
-        /// <summary>The scheme master comes from the Excel import (J11); its rows are placed directly here.</summary>
+        /// <summary>The schemes are placed through the scheme master import (J11).</summary>
         [Fact]
         public void SchemeBankDetailsUploadSetsTheAccountOfEverySchemeOfThatName()
         {
             string strAMCCode = "A" + Letters(), strName = "EQUITY FUND " + Letters();
-            Database.Sql("INSERT INTO tblSchemeMaster (sSchemeCode, sAMCCode, sSchemeName) VALUES ('" + strAMCCode + "G', '" + strAMCCode + "', '" + strName
-                + "'), ('" + strAMCCode + "D', '" + strAMCCode + "', '" + strName + "'), ('" + strAMCCode + "X', '" + strAMCCode + "', 'DEBT FUND')");
+            SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "G", "SchemeName=" + strName);
+            SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "D", "SchemeName=" + strName);
+            SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "X", "SchemeName=DEBT FUND");
             string[] arrResult = Upload("SchemeBankDetails", strAMCCode, "SCHEME NAME,ACCOUNT NO,BANK NAME", strName.ToLower() + ",00123,State Bank", "", "Debt Fund,00456,City Bank");
             Assert.Equal("3/2/1", arrResult[0]);
             Assert.Contains("- All fields are blank in record.\r\n-Scheme Name is not Provided.", arrResult[1]);
