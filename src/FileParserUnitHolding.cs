@@ -324,7 +324,7 @@ namespace MFComp
                         // ValidateFolio status rules: -1 always rejects. -2 rejects only OFFLINE
                         // rows. -3 rejects only ONLINE rows. Any other value lets the row pass
                         // this check.
-                        int iFolioStatus = MFCommonFunctions.ValidateFolio(strUserId, strFolioNo, strAMCCode);
+                        int iFolioStatus = MFCommonFunctions.ValidateFolio(strUserId, strFolioNo.Trim(), strAMCCode);
                         if (iFolioStatus == -1)
                         {
                             sb.Append("\r\n- Folio No already exist in system.");

@@ -122,7 +122,7 @@ namespace MFComp
                 clsImportHoldings.Remark = Utils.GetColumnValue(DR, GetColumnIndex("REMARKS", strFileFormat, dsXMLData));
                 clsImportHoldings.Swflag = Utils.GetColumnValue(DR, GetColumnIndex("swflag", strFileFormat, dsXMLData));
                 clsImportHoldings.STT = Utils.GetColumnValue(DR, GetColumnIndex("STT", strFileFormat, dsXMLData));
-                clsImportHoldings.ReinvestFlag = Utils.GetColumnValue(DR, GetColumnIndex("REINVEST_FLAG", strFileFormat, dsXMLData));
+                clsImportHoldings.ReinvestFlag = Utils.GetColumnValue(DR, GetColumnIndex("REINVEST_FLAG", strFileFormat, dsXMLData)).ToUpper();
                 clsImportHoldings.OldFolio = Utils.GetColumnValue(DR, GetColumnIndex("OLD_FOLIO", strFileFormat, dsXMLData));
                 clsImportHoldings.AltBroker = Utils.GetColumnValue(DR, GetColumnIndex("ALT_BROKER", strFileFormat, dsXMLData));
                 clsImportHoldings.PANNo = Utils.GetColumnValue(DR, GetColumnIndex("PAN", strFileFormat, dsXMLData));
