@@ -24,3 +24,114 @@ CREATE TABLE tblTransactionRequests (
   sClientIPAddress VARCHAR(50) NOT NULL DEFAULT '', sServerIPAddress VARCHAR(50) NOT NULL DEFAULT '',
   sRejectionReason VARCHAR(255) NOT NULL DEFAULT '',
   KEY (sUserId, sSchemeCode), KEY (nBaseTransactionSeqNo));
+
+DELIMITER $$
+
+-- Writes the order row (a new id) or rewrites it (a modify re-saves its id). The dates come as
+-- 'MM/dd/yyyy hh:mm:ss AM'.
+CREATE PROCEDURE stp_InsertUpdateTransactionRequests(IN TransactionSeqNo BIGINT, IN BaseTransactionSeqNo BIGINT,
+  IN InstallmentId INT, IN SubTransactionId INT, IN Message VARCHAR(30), IN SchemeCode VARCHAR(30), IN AMCCode VARCHAR(15),
+  IN ClientId VARCHAR(30), IN FolioNo VARCHAR(30), IN TransactionType VARCHAR(5), IN SubTransactionType VARCHAR(20),
+  IN Amount DOUBLE, IN Units DOUBLE, IN Price DOUBLE, IN ReinvestFlag VARCHAR(1), IN HoldNature VARCHAR(2),
+  IN FirstApplicantId VARCHAR(30), IN SecondApplicantId VARCHAR(30), IN ThirdApplicantId VARCHAR(30),
+  IN CloseAccount VARCHAR(1), IN OrderStatus INT, IN Remarks VARCHAR(255), IN ModifiedBy VARCHAR(30),
+  IN BrokerCode VARCHAR(20), IN AMCUserCode VARCHAR(20), IN AccountNo VARCHAR(30), IN AccountType VARCHAR(20),
+  IN BankName VARCHAR(100), IN BranchName VARCHAR(100), IN BankCity VARCHAR(50), IN BankId VARCHAR(15),
+  IN TransactionDateTime VARCHAR(30), IN CurrentDateTime VARCHAR(30), IN Mode VARCHAR(5),
+  IN ClientIPAddress VARCHAR(50), IN ServerIPAddress VARCHAR(50))
+BEGIN
+  REPLACE INTO tblTransactionRequests (nTransactionSeqNo, nBaseTransactionSeqNo, nInstallmentId, nSubTransactionId,
+    nPGRefNo, sSchemeCode, sAMCCode, sUserId, sFolioNo, sTransactionType, sSubTransactionType, nAmount, nUnits, nPrice,
+    nReinvestFlag, nHoldNature, sFirstApplicantId, sSecondApplicantId, sThirdApplicantId, sCloseAccount, nOrderStatus,
+    sRemarks, sModifiedBy, sBrokerCode, sAMCUserCode, sAccountNo, sAccountType, sBankName, sBranchName, sBankCity,
+    sBankId, dtTransactionDateTime, dtCurrentDateTime, sMode, sClientIPAddress, sServerIPAddress)
+  VALUES (TransactionSeqNo, BaseTransactionSeqNo, InstallmentId, SubTransactionId, Message, SchemeCode, AMCCode,
+    ClientId, FolioNo, TransactionType, SubTransactionType, Amount, Units, Price, ReinvestFlag, HoldNature,
+    FirstApplicantId, SecondApplicantId, ThirdApplicantId, CloseAccount, OrderStatus, Remarks, ModifiedBy, BrokerCode,
+    AMCUserCode, AccountNo, AccountType, BankName, BranchName, BankCity, BankId,
+    STR_TO_DATE(TransactionDateTime, '%m/%d/%Y %h:%i:%s %p'), STR_TO_DATE(CurrentDateTime, '%m/%d/%Y %h:%i:%s %p'),
+    Mode, ClientIPAddress, ServerIPAddress);
+END$$
+
+-- The bank accounts of the investor's sole applicant for the product (as
+-- stp_GetUserBankDetailsProductWise), by client id; '' matches every account and bank.
+CREATE PROCEDURE stp_GetBankDetailsUserProductWise(IN UserId VARCHAR(50), IN ProductCode INT, IN AccountNo VARCHAR(50),
+  IN BankId VARCHAR(15))
+BEGIN
+  SELECT b.sAccountNo, b.sAccountType, b.sBankId, b.sBankName, b.sBranchName, b.sBranchCity
+  FROM tblUserDetails u JOIN tblUserBankDetails b ON b.sAppId = u.sSoleAppId
+  WHERE u.sUserId = UserId AND b.nProductCode = ProductCode AND AccountNo IN ('', b.sAccountNo) AND BankId IN ('', UPPER(b.sBankId))
+  ORDER BY b.sBankId, b.sAccountNo;
+END$$
+
+-- The order row with the scheme's latest NAV as sNAV (0 when the scheme has none).
+CREATE PROCEDURE stp_GetPlacedTransactionDetails(IN TransactionSeqNo VARCHAR(30))
+BEGIN
+  SELECT t.*, COALESCE((SELECT n.nNAV FROM tblSchemeNAV n WHERE n.sSchemeCode = t.sSchemeCode ORDER BY n.dtNAVDate DESC LIMIT 1), 0) AS sNAV
+  FROM tblTransactionRequests t WHERE t.nTransactionSeqNo = TransactionSeqNo;
+END$$
+
+CREATE PROCEDURE stp_GetTransactionSubTransType(IN TransactionSeqNo VARCHAR(30))
+BEGIN
+  SELECT t.sSubTransactionType FROM tblTransactionRequests t WHERE t.nTransactionSeqNo = TransactionSeqNo;
+END$$
+
+-- The leg of the given type placed under an order (the switch-in or transfer-in leg under the
+-- switch-out or transfer-out id, its base), latest instalment first.
+CREATE PROCEDURE stp_GetTransactionMappedSwitchInDetails(IN TransactionSeqNo VARCHAR(30), IN TransactionType VARCHAR(5))
+BEGIN
+  SELECT t.nTransactionSeqNo, t.sSchemeCode, t.nReinvestFlag FROM tblTransactionRequests t
+  WHERE t.nBaseTransactionSeqNo = TransactionSeqNo AND t.sTransactionType = TransactionType ORDER BY t.nInstallmentId DESC;
+END$$
+
+CREATE PROCEDURE stp_GetTransactionMappedSTPInDetails(IN TransactionSeqNo VARCHAR(30), IN TransactionType VARCHAR(5))
+BEGIN
+  CALL stp_GetTransactionMappedSwitchInDetails(TransactionSeqNo, TransactionType);
+END$$
+
+CREATE PROCEDURE stp_GetTransactionMappedTransferInDetails(IN TransactionSeqNo VARCHAR(30), IN TransactionType VARCHAR(5))
+BEGIN
+  CALL stp_GetTransactionMappedSwitchInDetails(TransactionSeqNo, TransactionType);
+END$$
+
+-- The leg of the given type under the base id for one instalment.
+CREATE PROCEDURE stp_GetExportSTPInDetails(IN TransactionSeqNo VARCHAR(30), IN TransactionType VARCHAR(5), IN InstallmentId INT)
+BEGIN
+  SELECT t.nTransactionSeqNo FROM tblTransactionRequests t
+  WHERE t.nBaseTransactionSeqNo = TransactionSeqNo AND t.sTransactionType = TransactionType AND t.nInstallmentId = InstallmentId;
+END$$
+
+-- Cancel (status 5) or reject (status 4, with the reason) one order.
+CREATE PROCEDURE stp_DeleteTransaction(IN ClientId VARCHAR(30), IN TransactionSeqNo VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30),
+  IN SchemeCode VARCHAR(30), IN TransactionType VARCHAR(5), IN AdminId VARCHAR(30))
+BEGIN
+  UPDATE tblTransactionRequests t SET t.nOrderStatus = 5, t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
+  WHERE t.nTransactionSeqNo = TransactionSeqNo AND t.sUserId = ClientId;
+END$$
+
+CREATE PROCEDURE stp_RejectTransaction(IN ClientId VARCHAR(30), IN TransactionSeqNo VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30),
+  IN SchemeCode VARCHAR(30), IN TransactionType VARCHAR(5), IN AdminId VARCHAR(30), IN RejectionReason VARCHAR(255))
+BEGIN
+  UPDATE tblTransactionRequests t SET t.nOrderStatus = 4, t.sRejectionReason = RejectionReason, t.sModifiedBy = AdminId,
+    t.dtCurrentDateTime = NOW()
+  WHERE t.nTransactionSeqNo = TransactionSeqNo AND t.sUserId = ClientId;
+END$$
+
+-- Both legs of a switch (SO/SI) or a transfer (TO/TI) under the base id: 'REC' rejects, 'CAN' cancels.
+CREATE PROCEDURE stp_DeleteSwitchTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
+  IN Status VARCHAR(3), IN RejectionReason VARCHAR(255))
+BEGIN
+  UPDATE tblTransactionRequests t SET t.nOrderStatus = IF(Status = 'REC', 4, 5), t.sRejectionReason = RejectionReason,
+    t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
+  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('SO', 'SI');
+END$$
+
+CREATE PROCEDURE stp_DeleteSTPTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
+  IN Status VARCHAR(3), IN RejectionReason VARCHAR(255))
+BEGIN
+  UPDATE tblTransactionRequests t SET t.nOrderStatus = IF(Status = 'REC', 4, 5), t.sRejectionReason = RejectionReason,
+    t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
+  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('TO', 'TI');
+END$$
+
+DELIMITER ;

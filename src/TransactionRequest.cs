@@ -264,9 +264,11 @@ namespace MFComp
                 switch (value)
                 {
                     case "Purchase":
+                    case "P":
                         strTransactionType = "P";
                         break;
                     case "Redeem":
+                    case "R":
                         strTransactionType = "R";
                         break;
                     case "SwitchIn":

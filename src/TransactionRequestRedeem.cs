@@ -135,7 +135,7 @@ namespace MFComp
                         oTransactionError.strErrorMessage = MFErrorCodes.STR_INVALID_REDEEM_REDEEM002_TEXT;
                         return (oTransactionError);
                     }
-                    if (oSchemeDetails.MinBalanceUnits > 0)
+                    if (oSchemeDetails.MinBalanceUnits > 0 && this.CloseAccount != 'Y')
                     {
                         if (this.UnitHoldings - this.Units < oSchemeDetails.MinBalanceUnits)
                         {

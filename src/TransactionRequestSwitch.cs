@@ -91,9 +91,11 @@ namespace MFComp
 				switch(value)
 				{
 					case "REINVESTMENT":
+					case "Y":
 						strSwitchInReinvestFlag="Y";
 						break;
 					case "DIVIDEND":
+					case "N":
 						strSwitchInReinvestFlag="N";
 						break;
 					// Growth and bonus both map to "Z"; unknown values clear the flag rather than
@@ -102,6 +104,7 @@ namespace MFComp
 						strSwitchInReinvestFlag="Z";
 						break;
 					case "BONUS":
+					case "Z":
 						strSwitchInReinvestFlag="Z";
 						break;
 					default:

@@ -35,7 +35,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>Writes the rows (the first is the header) as text cells of a new workbook's sheet; gives its path.</summary>
-        private static string Workbook(string strSheet, params string[][] arrRows)
+        internal static string Workbook(string strSheet, params string[][] arrRows)
         {
             string strFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
             IWorkbook objBook = new HSSFWorkbook();
