@@ -431,8 +431,8 @@ namespace MFComp
                             else
                                 if (strFrequency.Trim().ToUpper() == "QUARTERLY")
                                 {
-                                    // QUARTERLY adds 4 months here, so 15 January becomes 15 May.
-                                    dttmpNextDate = dttmpNextDate.AddMonths(4);
+                                    // QUARTERLY adds 3 months, so 15 January becomes 15 April.
+                                    dttmpNextDate = dttmpNextDate.AddMonths(3);
                                 }
                                 else
                                     if (strFrequency.Trim().ToUpper() == "WEEKLY")
