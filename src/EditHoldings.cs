@@ -110,7 +110,7 @@ namespace MFComp
                 try
                 {
                     iValue = Convert.ToInt32( df.ExecuteScalar( strQuery, ref intRetVal, ref strErrMsg ) );
-                    if( intRetVal != 0 || intRetVal != -1 )
+                    if( intRetVal != 0 )
                     {
                         LogWriter.WriteLog( "EditHoldings.cs", "InactiveFolio", strErrMsg.Trim() );
                     }
@@ -143,7 +143,7 @@ namespace MFComp
                 try
                 {
                     iValue = Convert.ToInt32( df.ExecuteScalar( strQuery, ref intRetVal, ref strErrMsg ) );
-                    if( intRetVal != 0 || intRetVal != -1 )
+                    if( intRetVal != 0 )
                     {
                         LogWriter.WriteLog( "EditHoldings.cs", "InactiveMergeFolio", strErrMsg.Trim() );
                     }
@@ -206,7 +206,7 @@ namespace MFComp
                 try
                 {
                     iValue = Convert.ToInt32( df.ExecuteScalar( strQuery, ref intRetVal, ref strErrMsg ) );
-                    if( intRetVal != 0 || intRetVal != -1 )
+                    if( intRetVal != 0 )
                     {
                         LogWriter.WriteLog( "EditHoldings.cs", "UpdateTranPending", strErrMsg.Trim() );
                     }
@@ -240,7 +240,7 @@ namespace MFComp
                 try
                 {
                     iValue = Convert.ToInt32( df.ExecuteScalar( strQuery, ref intRetVal, ref strErrMsg ) );
-                    if( intRetVal != 0 || intRetVal != -1 )
+                    if( intRetVal != 0 )
                     {
                         LogWriter.WriteLog( "EditHoldings.cs", "UpdateTranHistory", strErrMsg.Trim() );
                     }

@@ -863,7 +863,8 @@ namespace MFComp
                     }
                     else
                     {
-                        if (!MFCommonFunctions.FindUser(strClientId))
+                        // FindUser is true when the id is free, that is, when no such user exists.
+                        if (MFCommonFunctions.FindUser(strClientId))
                         {
                             sb.Append("\r\n- User Id does not exist. ");
                             bResult = false;
@@ -1258,6 +1259,8 @@ namespace MFComp
                 StringBuilder sb = new StringBuilder();
                 sb.Append("\r\n====== FOR ROW : " + (TotalRecords + 1) + " ========");
                 DataSet dsUserTransaction=new DataSet();
+                // Set below only when their result set has a row, so the previous row's values are cleared first.
+                strNAV = ""; dblNAV = 0; strRTACode = ""; strExistingorNew = "";
                 string strCommand = "Exec stp_GetUserTransactionDetailsAMCWise @SchemeCode, @ClientId, @AMCCode, @FolioNo";
                 using (SqlConnection oConnection = new SqlConnection(MFCommonFunctions.MFConnString()))
                 using (SqlCommand oCommand = new SqlCommand(strCommand, oConnection))
