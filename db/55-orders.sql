@@ -64,10 +64,11 @@ BEGIN
   ORDER BY b.sBankId, b.sAccountNo;
 END$$
 
--- The order row with the scheme's latest NAV as sNAV (0 when the scheme has none).
+-- The order row with the scheme's latest NAV as sNAV (0 when the scheme has none) and the investor's
+-- sub-broker (as the export wrote it, which the registrar's feed gives back).
 CREATE PROCEDURE stp_GetPlacedTransactionDetails(IN TransactionSeqNo VARCHAR(30))
 BEGIN
-  SELECT t.*, COALESCE((SELECT n.nNAV FROM tblSchemeNAV n WHERE n.sSchemeCode = t.sSchemeCode ORDER BY n.dtNAVDate DESC LIMIT 1), 0) AS sNAV
+  SELECT t.*, (SELECT u.sSubBrokerCode FROM tblUserDetails u WHERE u.sUserId = t.sUserId) AS sSubBrokerCode, COALESCE((SELECT n.nNAV FROM tblSchemeNAV n WHERE n.sSchemeCode = t.sSchemeCode ORDER BY n.dtNAVDate DESC LIMIT 1), 0) AS sNAV
   FROM tblTransactionRequests t WHERE t.nTransactionSeqNo = TransactionSeqNo;
 END$$
 

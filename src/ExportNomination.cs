@@ -136,11 +136,9 @@ namespace MFComp
 						        string strrelation = string.Empty;
                                 string strbrokercode = string.Empty;
                                 string strunitid = string.Empty;
-						        // This overwrites strAMCCode with the result of the lookup, and
-						        // the next matching row passes in the already converted value.
-						        // Every row after the first therefore uses the converted code as
-						        // its input.
-						        strAMCCode = MFCommonFunctions.GetAMCAMCCode(strAMCCode.Trim());
+						        // The AMC's own code goes into the row; strAMCCode keeps the code
+						        // passed in, so every row looks up the same AMC.
+						        string strAMCAMCCode = MFCommonFunctions.GetAMCAMCCode(strAMCCode.Trim());
                                 strunitid = dtNomination.Rows[i]["nUnitId"].ToString().Trim();
 						        strfirstname=Utils.ReplaceApostrophe(objUser.SoloAppFName);
 						        strlastname=Utils.ReplaceApostrophe(objUser.SoloAppLName);
@@ -162,7 +160,7 @@ namespace MFComp
 						        // through ReplaceApostrophe have their quotes doubled here. The
 						        // guardian's first and last names are joined with a space into
 						        // NOM_GUARDIAN.
-						        strSql = "INSERT INTO " + QuoteSheetName(strExcelFileName) + "(AMC_CODE,USER_CODE,TRANS_TYPE,BROKER_CODE,FOLIO_NO,SCHEME_CODE,FIRST_NAME,LAST_NAME,NOM_RELATION,NOM_DOB,NOM_DATE,NOM_GUARDIAN) Values('" + (strAMCCode ?? string.Empty).Replace("'", "''") + "','" + dtNomination.Rows[i]["sUserId"].ToString().Replace("'", "''") + "'," + "'NOM','" + strbrokercode + "','" + dtNomination.Rows[i]["sFolioNo"].ToString().Replace("'", "''") + "','" +  dtNomination.Rows[i]["sSchemeCode"].ToString().Replace("'", "''") + "'," + "'" + strfirstname + "','" + strlastname + "'," + "'" + strrelation + "','" + strDOBDate + "'," + "'" + strCreateDate + "','" + strgardianfirstname +" " + strgardianlastname  + "')";
+						        strSql = "INSERT INTO " + QuoteSheetName(strExcelFileName) + "(AMC_CODE,USER_CODE,TRANS_TYPE,BROKER_CODE,FOLIO_NO,SCHEME_CODE,FIRST_NAME,LAST_NAME,NOM_RELATION,NOM_DOB,NOM_DATE,NOM_GUARDIAN) Values('" + (strAMCAMCCode ?? string.Empty).Replace("'", "''") + "','" + dtNomination.Rows[i]["sUserId"].ToString().Replace("'", "''") + "'," + "'NOM','" + strbrokercode + "','" + dtNomination.Rows[i]["sFolioNo"].ToString().Replace("'", "''") + "','" +  dtNomination.Rows[i]["sSchemeCode"].ToString().Replace("'", "''") + "'," + "'" + strfirstname + "','" + strlastname + "'," + "'" + strrelation + "','" + strDOBDate + "'," + "'" + strCreateDate + "','" + strgardianfirstname +" " + strgardianlastname  + "')";
 						        objCmd.CommandText = strSql;
                                 objCmd.Connection = objCon;
                                 objCmd.ExecuteNonQuery();

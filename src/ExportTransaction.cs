@@ -940,7 +940,7 @@ namespace MFComp
                                         {
                                             strInsertTrans = strInsertTrans + " '" + strTransStartDate + "',";
                                         }
-                                        strInsertTrans = strInsertTrans + " '" + d_Nominee + "','" + d_NomineeRelation + "','" + EscapeQuote(dtExportTransactionDetails.Rows[i]["sKYC"].ToString()) + "',";
+                                        strInsertTrans = strInsertTrans + " '" + d_Nominee + "','" + d_NomineeRelation + "','" + d_KYC.ToUpper().Trim() + "',";
                                         if (strTaxStatus == "11" || strTaxStatus == "21" || strTaxStatus == "24" || strTaxStatus == "26" || strTaxStatus == "27")
                                         {
                                             strAccNo = EscapeQuote(dtExportTransactionDetails.Rows[i]["sAccountNo"].ToString());
@@ -1100,6 +1100,7 @@ namespace MFComp
                                                     strKarvyCode = "";
                                                     strKarvyDescription = "";
                                                     strKarvyDocNo = "";
+                                                    if (strTransAmount.Trim() == "") strTransAmount = "0.00";
                                                     if (strTransactiontype == "SIP")
                                                     {
                                                         // End date from calculated

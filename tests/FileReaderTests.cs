@@ -61,7 +61,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>A dBASE III table: header, field descriptors, fixed-width records.</summary>
-        private static byte[] Dbase(string[] arrNames, char[] arrTypes, int[] arrWidths, string[][] arrRecords)
+        internal static byte[] Dbase(string[] arrNames, char[] arrTypes, int[] arrWidths, string[][] arrRecords)
         {
             int iRecordLength = 1;
             foreach (int iWidth in arrWidths) iRecordLength += iWidth;

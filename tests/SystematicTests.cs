@@ -29,7 +29,7 @@ namespace MFComp.Tests
         /// (MM-dd-yyyy), mode "1", growth; for STP and SWP also NAV a[7], holding value a[8] (folio "FO" + client),
         /// option a[9] and for STP the scheme transferred into a[10].
         /// </summary>
-        private static T Request<T>(T objRequest, string strType, string[] a) where T : TransactionRequest
+        internal static T Request<T>(T objRequest, string strType, string[] a) where T : TransactionRequest
         {
             objRequest.ClientId = a[0];
             objRequest.FirstApplicantId = "AP" + a[0];
