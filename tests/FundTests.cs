@@ -20,11 +20,6 @@ namespace MFComp.Tests
                     Utils.ConvertToPaisa(double.Parse(a[1], CultureInfo.InvariantCulture)), "C", WebHost.UserId)));
         }
 
-        private static string NewClientId()
-        {
-            return "F" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
-        }
-
         /// <summary>GetClientAvailableBalance and GetRMSClientAvailableBalance (PG database) of the client.</summary>
         private static string[] Balances(string strClientId)
         {
@@ -38,7 +33,7 @@ namespace MFComp.Tests
         [Fact]
         public void CreditsAndDebitsShowInBothBalancesAndAnUnknownClientHasNone()
         {
-            string strClientId = NewClientId(), strUnknown = NewClientId();
+            string strClientId = InvestorTests.NewClientId(), strUnknown = InvestorTests.NewClientId();
             Fund(strClientId, 5000);
             Assert.True(WebHost.Instance.Page(new[] { strClientId }, a =>
                 FundDetails.CreditDebitFund("N", MFCommonFunctions.ODINConnString(), MFCommonFunctions.PGConnString(), a[0], 120000, "D", WebHost.UserId)
@@ -52,7 +47,7 @@ namespace MFComp.Tests
         [Fact]
         public void AnOrderDebitNeedsTheBalanceAndItsReferenceRefundsIt()
         {
-            string strClientId = NewClientId();
+            string strClientId = InvestorTests.NewClientId();
             Fund(strClientId, 3000);
             string[] arrResult = WebHost.Instance.Page(new[] { strClientId }, a =>
             {

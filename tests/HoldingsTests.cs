@@ -14,12 +14,6 @@ namespace MFComp.Tests
     {
         private const string Header = "Client Id,Scheme Code,AMC Code,Div Reinvest,Folio No,Holding Mode,Balance Units,Avg Pur Price,Cost Value,Account No,Account Type,Bank Id,Bank Name,Branch Name,Bank City,Folio Type";
 
-        /// <summary>The end-user log of an upload or import (in a page).</summary>
-        private static string Log(string strTimeStamp)
-        {
-            return File.ReadAllText(Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", WebHost.UserId + DateTime.Now.ToString("yyyyMMdd") + strTimeStamp + ".txt"));
-        }
-
         /// <summary>Uploads the lines with FileParserUnitHolding as a page does (admin TESTUSER); gives "total/success/failed" and the user log.</summary>
         internal static string[] Upload(params string[] arrLines)
         {
@@ -32,7 +26,7 @@ namespace MFComp.Tests
                     MFFileFormatName = HttpContext.Current.Server.MapPath(MFConstants.STR_MF_FILE_FORMAT), TimeStamp = strTimeStamp };
                 objParser.ParseData(WebHost.UserId);
                 File.Delete(strFile);
-                return new[] { objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, Log(strTimeStamp) };
+                return new[] { objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(WebHost.UserLogPath(strTimeStamp)) };
             });
         }
 
@@ -75,7 +69,7 @@ namespace MFComp.Tests
             {
                 ImportHoldingsExcelParser objParser = new ImportHoldingsExcelParser { TimeStamp = Guid.NewGuid().ToString("N") };
                 int iResult = objParser.UploadImportHoldings(f, Path.GetFileName(f), "CAMS", WebHost.UserId, "", "Holdings");
-                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, Log(objParser.TimeStamp) };
+                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(WebHost.UserLogPath(objParser.TimeStamp)) };
             });
         }
 

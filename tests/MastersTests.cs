@@ -29,7 +29,7 @@ namespace MFComp.Tests
                 objParser.TimeStamp = strTimeStamp;
                 objParser.GetType().GetMethod("ParseData").Invoke(objParser, a[1] == null ? null : new object[] { a[1] });
                 File.Delete(strFile);
-                string strLog = Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", WebHost.UserId + DateTime.Now.ToString("yyyyMMdd") + strTimeStamp + ".txt");
+                string strLog = WebHost.UserLogPath(strTimeStamp);
                 return new[] { objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(strLog) };
             });
         }
@@ -56,9 +56,9 @@ namespace MFComp.Tests
             return strRTACode + ",Registrar " + Letters() + ",\"12, Main Road\",,,Pune,Maharashtra,411001,020-2345 6789,,,info@registrar.com,www.registrar.com,1";
         }
 
-        internal static string AmcRow(string strAMCCode, string strRTACode)
+        internal static string AmcRow(string strAMCCode, string strRTACode, string strAMCAMCCode = "AB")
         {
-            return strAMCCode + ",AB,Fund House " + Letters() + "," + strRTACode + ",1 Fund Street,,,Mumbai,Maharashtra,400001,022-2345,,,ops@fund.com,www.fund.com,Trust Co,A Chairman,Sponsor Co,1,Y";
+            return strAMCCode + "," + strAMCAMCCode + ",Fund House " + Letters() + "," + strRTACode + ",1 Fund Street,,,Mumbai,Maharashtra,400001,022-2345,,,ops@fund.com,www.fund.com,Trust Co,A Chairman,Sponsor Co,1,Y";
         }
 
         /// <summary>An AMC of a new RTA, both placed through their uploads.</summary>

@@ -162,7 +162,7 @@ namespace MFComp.Tests
                 File.AppendAllText(strMapping, a[1] + ",MMDDYYYY\n");
                 ImportTransactionDBFParser objParser = new ImportTransactionDBFParser { TimeStamp = Guid.NewGuid().ToString("N") };
                 int intResult = objParser.UploadImportTransaction(a[0], "FEED", a[1], WebHost.UserId, a[2], strMapping);
-                string strLog = Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", WebHost.UserId + DateTime.Now.ToString("yyyyMMdd") + objParser.TimeStamp + ".txt");
+                string strLog = WebHost.UserLogPath(objParser.TimeStamp);
                 return new[] { intResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(strLog) };
             });
         }

@@ -28,12 +28,6 @@ namespace MFComp.Tests
             "TermsCondition=Units can't be pledged", "DividendPolicy=Annual", "FundManagername=A Rao", "BenchMarkIndex=NIFTY 50",
             "AssetAllocationDetails=Equity 100%", "SchemeBank=STATE BANK", "SchemeBankAccountNo=00123", "BankTransferInFavourOf=EQUITY FUND", "UnitFaceValue=10" };
 
-        /// <summary>Unique letters.</summary>
-        private static string Letters(int iLength = 10)
-        {
-            return new string(Guid.NewGuid().ToString("N").Take(iLength).Select(c => (char)('A' + Convert.ToInt32(c.ToString(), 16))).ToArray());
-        }
-
         /// <summary>Writes the rows (the first is the header) as text cells of a new workbook's sheet; gives its path.</summary>
         internal static string Workbook(string strSheet, params string[][] arrRows)
         {
@@ -82,12 +76,6 @@ namespace MFComp.Tests
             });
         }
 
-        /// <summary>The end-user log of an upload with this time stamp (inside a page).</summary>
-        private static string UserLog(string strTimeStamp)
-        {
-            return File.ReadAllText(Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", WebHost.UserId + DateTime.Now.ToString("yyyyMMdd") + strTimeStamp + ".txt"));
-        }
-
         /// <summary>Imports the sheet "Schemes" of the workbook in the format as a page does: "result:total/success/failed", the user log.</summary>
         private static string[] Import(string strFile, string strFormat)
         {
@@ -96,7 +84,7 @@ namespace MFComp.Tests
                 ImportSchemeMasterExcelParser objParser = new ImportSchemeMasterExcelParser();
                 objParser.TimeStamp = Guid.NewGuid().ToString("N");
                 int iResult = objParser.UploadSchemeMaster(a[0], "Schemes", a[1]);
-                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, UserLog(objParser.TimeStamp) };
+                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(WebHost.UserLogPath(objParser.TimeStamp)) };
             });
         }
 
@@ -110,8 +98,8 @@ namespace MFComp.Tests
         /// </summary>
         internal static string ImportScheme(string strAMCCode, params string[] arrFields)
         {
-            string strCode = strAMCCode + Letters(Math.Max(15 - strAMCCode.Length, 1));
-            string[] arrRow = new[] { "AMCCode=" + strAMCCode, "SchemeCode=" + strCode, "AMCSchemeCode=" + Letters(5), "SchemeName=" + strCode + " FUND",
+            string strCode = strAMCCode + MastersTests.Letters(Math.Max(15 - strAMCCode.Length, 1));
+            string[] arrRow = new[] { "AMCCode=" + strAMCCode, "SchemeCode=" + strCode, "AMCSchemeCode=" + MastersTests.Letters(5), "SchemeName=" + strCode + " FUND",
                 "Status=1", "OptionCode=GROWTH", "PurchaseFlag=Y", "RedeemFlag=Y", "IntialPurchaseAmount=5000", "MinInitialMultiplesAmount=1",
                 "MinPurchaseAmountForNewInvestors=5000", "PurchaseMultiplesAmountForNewInvestors=1", "AddInInvestmentAmountForExistingInvestors=1000",
                 "AdditionAllInvestmentMultiplesForExistingInvestors=1", "MinRedeemAmount=500", "RedeemMultiplesAmount=1",
@@ -121,29 +109,11 @@ namespace MFComp.Tests
             return strCode;
         }
 
-        /// <summary>Uploads one CSV line of a master (FileParser + master, layout of MFFileFormat.xml); gives "total/success/failed".</summary>
-        private static string UploadMaster(string strMaster, string strLine)
-        {
-            return WebHost.Instance.Page(new[] { strMaster, strLine }, a =>
-            {
-                string strFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
-                File.WriteAllText(strFile, a[1]);
-                ParserCSV objParser = (ParserCSV)Activator.CreateInstance(typeof(ParserCSV).Assembly.GetType("MFComp.FileParser" + a[0]));
-                objParser.FileName = strFile;
-                objParser.MFFileFormatName = HttpContext.Current.Server.MapPath(MFConstants.STR_MF_FILE_FORMAT);
-                objParser.NodeName = a[0].ToUpper();
-                objParser.TimeStamp = Guid.NewGuid().ToString("N");
-                objParser.GetType().GetMethod("ParseData").Invoke(objParser, null);
-                return objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords;
-            });
-        }
-
         /// <summary>Places (or updates) the AMC and its RTA through their uploads.</summary>
         private static void PlaceAmc(string strAMCCode, string strAMCAMCCode, string strRTACode)
         {
-            Assert.Equal("1/1/0", UploadMaster("RTA", strRTACode + ",Registrar " + Letters() + ",\"12, Main Road\",,,Pune,Maharashtra,411001,020-2345 6789,,,info@registrar.com,www.registrar.com,1"));
-            Assert.Equal("1/1/0", UploadMaster("AMC", strAMCCode + "," + strAMCAMCCode + ",Fund House " + Letters() + "," + strRTACode
-                + ",1 Fund Street,,,Mumbai,Maharashtra,400001,022-2345,,,ops@fund.com,www.fund.com,Trust Co,A Chairman,Sponsor Co,1,Y"));
+            Assert.Equal("1/1/0", MastersTests.Upload("RTA", null, MastersTests.RtaRow(strRTACode))[0]);
+            Assert.Equal("1/1/0", MastersTests.Upload("AMC", null, MastersTests.AmcRow(strAMCCode, strRTACode, strAMCAMCCode))[0]);
         }
 
         /// <summary>What the import stored for the scheme: master columns, then the SIP and STP start dates.</summary>
@@ -158,7 +128,7 @@ namespace MFComp.Tests
         [Fact]
         public void SchemeImportStoresGoodRowsLogsRejectedOnesAndUpdatesAKnownScheme()
         {
-            string strAMCCode = "S" + Letters(7), strCode = strAMCCode + Letters(7);
+            string strAMCCode = "S" + MastersTests.Letters(7), strCode = strAMCCode + MastersTests.Letters(7);
             string[] arrResult = Import(SchemeSheet(
                 new[] { "AMCCode=" + strAMCCode, "SchemeCode=" + strCode.ToLower(), "AMCSchemeCode=EQG", "SchemeName= Equity growth ", "Status=1",
                     "PurchaseFlag=Y", "IntialPurchaseAmount=5,000/-", "RedeemFlag=N", "PurchaseCutOffTime=15:00" },
@@ -169,10 +139,10 @@ namespace MFComp.Tests
 
             // RMF: the scheme code gets the format as prefix, the sheet's AMC code must be the AMC's own.
             PlaceAmc("RMF", "RF", "KARVY");
-            string strRMFCode = Letters(8);
+            string strRMFCode = MastersTests.Letters(8);
             string[] arrRow = { "AMCCode=rf", "SchemeCode=" + strRMFCode, "SchemeName=Equity Fund Dividend Reinvestment", "PlanCode=Equity Diversified", "OptionCode=D",
                 "PurchaseFlag=Y", "RedeemFlag=y", "SIPFlag=Y", "SIPFreq=MQ", "SIPMonthlyStartingDate=1st & 10th", "STPFlag=y", "SwitchFlag=Y", "Status=0" };
-            arrResult = Import(SchemeSheet(arrRow, new[] { "AMCCode=RX", "SchemeCode=" + Letters(16), "SchemeName=Debt Fund" }), "RMF");
+            arrResult = Import(SchemeSheet(arrRow, new[] { "AMCCode=RX", "SchemeCode=" + MastersTests.Letters(16), "SchemeName=Debt Fund" }), "RMF");
             Assert.Equal("1:2/1/1", arrResult[0]);
             Assert.Contains("====== FOR ROW : 2 ========\r\n- Scheme Code contains more than 15 characters.\r\n- Please select valid AMC.", arrResult[1]);
             Assert.Equal("RMF|EQUITY|REINVESTMENT|1|1|1|1|0|1|1|Monthly/Quarterly\nSIP Monthly:1/10\n",
@@ -186,7 +156,7 @@ namespace MFComp.Tests
         [Fact]
         public void ExportedSchemeMasterImportsBackToTheSameSchemes()
         {
-            string strAMCCode = "E" + Letters(7);
+            string strAMCCode = "E" + MastersTests.Letters(7);
             string strFull = ImportScheme(strAMCCode, arrFullScheme);
             string strClosed = ImportScheme(strAMCCode, "RedeemFlag=N", "MinRedeemAmount=0", "RedeemMultiplesAmount=0", "Status=0");
             string strQuery = "SELECT * FROM tblSchemeMaster WHERE sAMCCode = '" + strAMCCode + "' ORDER BY 1; SELECT * FROM tblSchemeSIPDetails WHERE sSchemeCode LIKE '"
@@ -219,7 +189,7 @@ namespace MFComp.Tests
         [Fact]
         public void SchemeDetailsGiveTheImportedLimitsFlagsAndDates()
         {
-            string strAMCCode = "D" + Letters(7), strAMCSchemeCode = Letters(5);
+            string strAMCCode = "D" + MastersTests.Letters(7), strAMCSchemeCode = MastersTests.Letters(5);
             string strCode = ImportScheme(strAMCCode, arrFullScheme.Concat(new[] { "AMCSchemeCode=" + strAMCSchemeCode, "ProductCode=p" + strAMCSchemeCode }).ToArray());
             string[] arrDetails = WebHost.Instance.Page(strCode, c =>
             {
@@ -249,7 +219,7 @@ namespace MFComp.Tests
         [Fact]
         public void NavImportStoresTheNavsOfKnownSchemes()
         {
-            string strAMCCode = "N" + Letters(7);
+            string strAMCCode = "N" + MastersTests.Letters(7);
             PlaceAmc(strAMCCode, "NV", "KARVY");
             string strCode = ImportScheme(strAMCCode), strFileCode = strCode.Substring(strAMCCode.Length).ToLower();
             string strFile = Workbook("NAV", new[] { "Scheme Code", "Scheme Name", "NAV Date", "NAV", "Repurchase Price", "Sale Price" },
@@ -260,7 +230,7 @@ namespace MFComp.Tests
                 ImportNAVExcelParser objParser = new ImportNAVExcelParser();
                 objParser.TimeStamp = Guid.NewGuid().ToString("N");
                 int iResult = objParser.UploadNAVMaster(a[0], "NAV", a[1]);
-                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, UserLog(objParser.TimeStamp),
+                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(WebHost.UserLogPath(objParser.TimeStamp)),
                     MFCommonFunctions.GetSchemeNAV(a[2]).ToString(), new SchemeDetails(a[2]).NAVDate };
             });
             Assert.Equal("1:3/2/1", arrResult[0]);
@@ -274,14 +244,14 @@ namespace MFComp.Tests
         [Fact]
         public void AmfiMappingStoresTheCodeOfKnownSchemes()
         {
-            string strCode = ImportScheme("M" + Letters(7)), strAMFICode = "1" + Letters(6);
-            string strFile = Workbook("AMFI", new[] { "Scheme Code", "AMFI Code" }, new[] { strCode.ToLower(), strAMFICode }, new[] { "NOSUCH" + Letters(4), "100" });
+            string strCode = ImportScheme("M" + MastersTests.Letters(7)), strAMFICode = "1" + MastersTests.Letters(6);
+            string strFile = Workbook("AMFI", new[] { "Scheme Code", "AMFI Code" }, new[] { strCode.ToLower(), strAMFICode }, new[] { "NOSUCH" + MastersTests.Letters(4), "100" });
             string[] arrResult = WebHost.Instance.Page(new[] { strFile, strAMFICode }, a =>
             {
                 ImportAMFISchemeMappingExcelParser objParser = new ImportAMFISchemeMappingExcelParser();
                 objParser.TimeStamp = Guid.NewGuid().ToString("N");
                 int iResult = objParser.UploadAMFISchemeMapping(a[0], "AMFI", HttpContext.Current.Server.MapPath("XMLFileFormats\\AMFISchemeMapping.xml"));
-                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, UserLog(objParser.TimeStamp) }
+                return new[] { iResult + ":" + objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.ReadAllText(WebHost.UserLogPath(objParser.TimeStamp)) }
                     .Concat(MFCommonFunctions.GetAMFISchemeCode(a[1]).Rows.Cast<DataRow>().Select(r => r["sSchemeCode"].ToString())).ToArray();
             });
             Assert.Equal("1:2/1/1", arrResult[0]);
@@ -304,7 +274,7 @@ namespace MFComp.Tests
         [InlineData("HSBC", "1|0|1|0|1|0|1||Monthly/Quarterly|\n", "IntialPurchaseAmount=5000", "SIPFreq=Mthly or Qtrly", "SWPFlag=Y", "SwitchFlag=Y", "DivReInvestFlag=Reinvestment")]
         public void AmcFormatWordsBecomeTheStoredFlagsAndFrequencies(string strFormat, string strStored, params string[] arrFields)
         {
-            string strCode = Letters(10);
+            string strCode = MastersTests.Letters(10);
             Assert.Equal("1:1/1/0", Import(SchemeSheet(arrFields.Concat(new[] { "SchemeCode=" + strCode, "SchemeName=Fund " + strCode, "Status=1" }).ToArray()), strFormat)[0]);
             Assert.Equal(strStored, Stored(strFormat + strCode, "nPurchaseFlag, nRedeemFlag, nSIPFlag, nSWPFlag, nSTPFlag, nSwitchFlag, nDivReInvestFlag, sOptionCode, sSIPFreq, sSTPFreq"));
         }

@@ -32,7 +32,7 @@ namespace MFComp.Tests
                 else
                     ((FileParserOrderUpload)objParser).ParseData(WebHost.UserId, false, false);
                 File.Delete(strFile);
-                string strLog = Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", WebHost.UserId + DateTime.Now.ToString("yyyyMMdd") + strTimeStamp + ".txt");
+                string strLog = WebHost.UserLogPath(strTimeStamp);
                 return new[] { objParser.TotalRecords + "/" + objParser.SucessRecords + "/" + objParser.FailedRecords, File.Exists(strLog) ? File.ReadAllText(strLog) : "" };
             });
         }

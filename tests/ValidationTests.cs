@@ -59,7 +59,7 @@ namespace MFComp.Tests
                 Assert.False(MFValidation.ValidationForUnitsinImportedFile("Holdings", "abc", "Units", "S1", "U1"));
                 Assert.False(MFValidation.ValidationForUnitsinImportedFile("Holdings", "-2", "Units", "S1", "U1"));
                 Assert.True(MFValidation.ValidationForUnitsinImportedFile("Holdings", "2.125", "Units", "S1", "U1"));
-                return File.ReadAllText(Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", WebHost.UserId + DateTime.Now.ToString("yyyyMMdd") + "U1.txt"));
+                return File.ReadAllText(WebHost.UserLogPath("U1"));
             });
             Assert.Contains("For Scheme Code S1:Units is not a numeric value.Import Failed", strLog);
             Assert.Contains("For Scheme Code S1:Units is negative.Import Failed", strLog);

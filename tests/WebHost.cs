@@ -64,6 +64,12 @@ namespace MFComp.Tests
             }
         }
 
+        /// <summary>The signed-in user's end-user log of today for an upload's or import's time stamp (inside a page).</summary>
+        public static string UserLogPath(string strTimeStamp)
+        {
+            return Path.Combine(ConfigParams.ERRORLOG_PATH, "MutualFund", UserId + DateTime.Now.ToString("yyyyMMdd") + strTimeStamp + ".txt");
+        }
+
         public T Page<TArg, T>(TArg arg, Func<TArg, T> fnCall)
         {
             return Page(() => fnCall(arg));
