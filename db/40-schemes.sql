@@ -339,6 +339,12 @@ BEGIN
   WHERE sAMCSchemeCode = AMCSchemeCode AND sProductCode = ProductCode ORDER BY sSchemeCode;
 END$$
 
+-- 1 when the scheme belongs to the AMC and has an option (the code KARVY takes with the scheme), else 0.
+CREATE PROCEDURE stp_GetOptionStatusForKarvy(IN SchemeCode VARCHAR(30), IN AMCCode VARCHAR(15))
+BEGIN
+  SELECT COUNT(*) FROM tblSchemeMaster WHERE sSchemeCode = SchemeCode AND sAMCCode = AMCCode AND TRIM(sOptionCode) <> '';
+END$$
+
 CREATE PROCEDURE stp_GetAMFIMappedSchemeCode(IN AMFISchemeCode VARCHAR(15))
 BEGIN
   SELECT sSchemeCode, sSchemeName, sAMCCode FROM tblSchemeMaster WHERE sAMFISchemeCode = AMFISchemeCode ORDER BY sSchemeCode;

@@ -77,12 +77,14 @@ BEGIN
   SELECT t.sSubTransactionType FROM tblTransactionRequests t WHERE t.nTransactionSeqNo = TransactionSeqNo;
 END$$
 
--- The leg of the given type placed under an order (the switch-in or transfer-in leg under the
--- switch-out or transfer-out id, its base), latest instalment first.
+-- The leg of the given type placed with an order (the switch-in or transfer-in leg of a switch-out or
+-- transfer-out order): the same base id and the same instalment.
 CREATE PROCEDURE stp_GetTransactionMappedSwitchInDetails(IN TransactionSeqNo VARCHAR(30), IN TransactionType VARCHAR(5))
 BEGIN
-  SELECT t.nTransactionSeqNo, t.sSchemeCode, t.nReinvestFlag FROM tblTransactionRequests t
-  WHERE t.nBaseTransactionSeqNo = TransactionSeqNo AND t.sTransactionType = TransactionType ORDER BY t.nInstallmentId DESC;
+  SELECT t.nTransactionSeqNo, t.sSchemeCode, t.nReinvestFlag
+  FROM tblTransactionRequests o JOIN tblTransactionRequests t ON t.nBaseTransactionSeqNo = o.nBaseTransactionSeqNo
+    AND t.nInstallmentId = o.nInstallmentId AND t.sTransactionType = TransactionType
+  WHERE o.nTransactionSeqNo = TransactionSeqNo;
 END$$
 
 CREATE PROCEDURE stp_GetTransactionMappedSTPInDetails(IN TransactionSeqNo VARCHAR(30), IN TransactionType VARCHAR(5))
@@ -102,12 +104,14 @@ BEGIN
   WHERE t.nBaseTransactionSeqNo = TransactionSeqNo AND t.sTransactionType = TransactionType AND t.nInstallmentId = InstallmentId;
 END$$
 
--- Cancel (status 5) or reject (status 4, with the reason) one order.
+-- Cancel (status 5) or reject (status 4, with the reason) one order that is not yet completed, rejected
+-- or cancelled (3, 4, 5); with no such order an error, so that the caller rolls back and refunds nothing.
 CREATE PROCEDURE stp_DeleteTransaction(IN ClientId VARCHAR(30), IN TransactionSeqNo VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30),
   IN SchemeCode VARCHAR(30), IN TransactionType VARCHAR(5), IN AdminId VARCHAR(30))
 BEGIN
   UPDATE tblTransactionRequests t SET t.nOrderStatus = 5, t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
-  WHERE t.nTransactionSeqNo = TransactionSeqNo AND t.sUserId = ClientId;
+  WHERE t.nTransactionSeqNo = TransactionSeqNo AND t.sUserId = ClientId AND t.nOrderStatus NOT IN (3, 4, 5);
+  IF ROW_COUNT() = 0 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No open order to cancel or reject'; END IF;
 END$$
 
 CREATE PROCEDURE stp_RejectTransaction(IN ClientId VARCHAR(30), IN TransactionSeqNo VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30),
@@ -115,16 +119,20 @@ CREATE PROCEDURE stp_RejectTransaction(IN ClientId VARCHAR(30), IN TransactionSe
 BEGIN
   UPDATE tblTransactionRequests t SET t.nOrderStatus = 4, t.sRejectionReason = RejectionReason, t.sModifiedBy = AdminId,
     t.dtCurrentDateTime = NOW()
-  WHERE t.nTransactionSeqNo = TransactionSeqNo AND t.sUserId = ClientId;
+  WHERE t.nTransactionSeqNo = TransactionSeqNo AND t.sUserId = ClientId AND t.nOrderStatus NOT IN (3, 4, 5);
+  IF ROW_COUNT() = 0 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No open order to cancel or reject'; END IF;
 END$$
 
--- Both legs of a switch (SO/SI) or a transfer (TO/TI) under the base id: 'REC' rejects, 'CAN' cancels.
+-- Both legs of a switch (SO/SI) or a transfer (TO/TI) under the base id: 'REC' rejects, 'CAN' cancels; as
+-- above, only open legs, else an error.
 CREATE PROCEDURE stp_DeleteSwitchTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
   IN Status VARCHAR(3), IN RejectionReason VARCHAR(255))
 BEGIN
   UPDATE tblTransactionRequests t SET t.nOrderStatus = IF(Status = 'REC', 4, 5), t.sRejectionReason = RejectionReason,
     t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
-  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('SO', 'SI');
+  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('SO', 'SI')
+    AND t.nOrderStatus NOT IN (3, 4, 5);
+  IF ROW_COUNT() = 0 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No open order to cancel or reject'; END IF;
 END$$
 
 CREATE PROCEDURE stp_DeleteSTPTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
@@ -132,7 +140,9 @@ CREATE PROCEDURE stp_DeleteSTPTransaction(IN ClientId VARCHAR(30), IN BaseTransa
 BEGIN
   UPDATE tblTransactionRequests t SET t.nOrderStatus = IF(Status = 'REC', 4, 5), t.sRejectionReason = RejectionReason,
     t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
-  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('TO', 'TI');
+  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('TO', 'TI')
+    AND t.nOrderStatus NOT IN (3, 4, 5);
+  IF ROW_COUNT() = 0 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No open order to cancel or reject'; END IF;
 END$$
 
 DELIMITER ;

@@ -3,7 +3,7 @@
 -- gives the plan's client and AMC) and its type nTranType: 1 SIP, 2 SWP, 3 STP (MFConstants
 -- C_V_TRANSTYPE_*). nInstallmentId is the last instalment placed or written off; the due instalment
 -- is nTotalDues - nRemainingDues + 1, at dtNextTransactionDate. nStatus 0 = stopped (a CAMS plan
--- after two missed instalments).
+-- after two missed instalments), 2 = ended (its last due written off).
 
 CREATE TABLE tblSystematicTransactions (
   nTransactionSeqNo BIGINT NOT NULL, nTranType INT NOT NULL, sTransactionType VARCHAR(5) NOT NULL,
@@ -83,6 +83,7 @@ END$$
 
 -- Mode = plan type (1 SIP, 2 SWP, 3 STP). The start date comes as 'MM/dd/yyyy' text under both names
 -- its readers use: StartDate (SIP, TransactionDetails) and dtStartDate (STP, SWP, the feed import).
+-- An ended plan gives no row, which stops the missed-instalment catch-up.
 CREATE PROCEDURE stp_GetSystematicTransactionDetails(IN TransactionNo VARCHAR(30), IN nModeIn INT)
 BEGIN
   SELECT p.nTransactionSeqNo, o.sUserId, o.sAMCCode, p.sTransactionType, p.sSchemeCode, p.sOption, p.sFrequency,
@@ -90,7 +91,7 @@ BEGIN
     p.nInstallmentAmount, p.nTotalAmount, p.nInstallmentId, p.nRemainingDues, p.dtNextTransactionDate, p.nFailedAttempts,
     p.sLastErrorMessage, p.sSTPInSchemeCode, p.sSTPInTransactionType, p.nSTPInReinvestFlag, p.nStatus
   FROM tblSystematicTransactions p LEFT JOIN tblTransactionRequests o ON o.nTransactionSeqNo = p.nTransactionSeqNo
-  WHERE p.nTransactionSeqNo = TransactionNo AND p.nTranType = nModeIn;
+  WHERE p.nTransactionSeqNo = TransactionNo AND p.nTranType = nModeIn AND p.nStatus <> 2;
 END$$
 
 -- The running plans of every client (GetSysTransactionList keeps the mapped users' rows and copies
@@ -128,8 +129,8 @@ BEGIN
 END$$
 
 -- A missed instalment written off by GetSystematicTransactionList: BoolDel 1 stores the plan's new
--- dues, next date ('MM/dd/yyyy hh:mm:ss tt'), failed attempts and instalment id; BoolDel 0 (a CAMS
--- plan at two failed attempts) stops the plan.
+-- dues, next date ('MM/dd/yyyy hh:mm:ss tt'), failed attempts and instalment id, and ends the plan when
+-- no dues are left; BoolDel 0 (a CAMS plan at two failed attempts) stops the plan.
 CREATE PROCEDURE stp_InsertUpdateFailedInstallment(IN TransactionNo VARCHAR(30), IN RemainingDues INT,
   IN NextTransactionDate VARCHAR(30), IN BoolDel INT, IN FailedAttempts INT, IN TranType INT, IN InstallmentId INT,
   IN LastErrorMessage VARCHAR(500))
@@ -137,7 +138,8 @@ BEGIN
   IF BoolDel = 1 THEN
     UPDATE tblSystematicTransactions p SET p.nRemainingDues = RemainingDues,
       p.dtNextTransactionDate = DATE(STR_TO_DATE(NextTransactionDate, '%m/%d/%Y %h:%i:%s %p')),
-      p.nFailedAttempts = FailedAttempts, p.nInstallmentId = InstallmentId, p.sLastErrorMessage = IFNULL(LastErrorMessage, '')
+      p.nFailedAttempts = FailedAttempts, p.nInstallmentId = InstallmentId, p.sLastErrorMessage = IFNULL(LastErrorMessage, ''),
+      p.nStatus = IF(RemainingDues > 0, p.nStatus, 2)
     WHERE p.nTransactionSeqNo = TransactionNo AND p.nTranType = TranType;
   ELSE
     UPDATE tblSystematicTransactions p SET p.nStatus = 0 WHERE p.nTransactionSeqNo = TransactionNo AND p.nTranType = TranType;

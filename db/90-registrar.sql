@@ -89,13 +89,14 @@ BEGIN
   UPDATE tblDividendModify SET nExported = 1 WHERE nUnitId = UnitId AND sUserId = UserId;
 END$$
 
--- Pending nominations of the AMC, dates as the text 'dd-mm-yyyy' that the export converts.
+-- Pending nominations of the AMC, dates as the text 'dd-mm-yyyy' that the export converts, the scheme
+-- as the AMC's own scheme code.
 CREATE PROCEDURE stp_GetNominationForExport(IN AMCCode VARCHAR(15))
 BEGIN
   SELECT n.sUserId, n.nUnitId, n.sGuardianFirstName, n.sGuardianLastName, n.sRelation, IFNULL(b.sBrokerCode, '') AS sBrokerCode,
     IFNULL(DATE_FORMAT(n.dtNominationDate, '%d-%m-%Y'), '') AS dtNominationDate, IFNULL(DATE_FORMAT(n.dtDOB, '%d-%m-%Y'), '') AS dtDOB,
-    n.sFolioNo, n.sSchemeCode
-  FROM tblNomination n LEFT JOIN tblBrokerCode b ON b.sAMCCode = n.sAMCCode
+    n.sFolioNo, IFNULL(s.sAMCSchemeCode, '') AS sSchemeCode
+  FROM tblNomination n LEFT JOIN tblBrokerCode b ON b.sAMCCode = n.sAMCCode LEFT JOIN tblSchemeMaster s ON s.sSchemeCode = n.sSchemeCode
   WHERE n.sAMCCode = AMCCode AND n.nExported = 0 ORDER BY n.nUnitId, n.sUserId;
 END$$
 

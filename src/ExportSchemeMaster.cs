@@ -248,6 +248,9 @@ namespace MFComp
                 clsScheme.SwitchStartingDate = drSchemeData["sSwitchStartingDate"].ToString();
 
                 clsScheme.SchemeName = Utils.ReplaceApostrophe(clsScheme.SchemeName);
+                clsScheme.PlanCode = Utils.ReplaceApostrophe(clsScheme.PlanCode);
+                clsScheme.OptionCode = Utils.ReplaceApostrophe(clsScheme.OptionCode);
+                clsScheme.SubOptionCode = Utils.ReplaceApostrophe(clsScheme.SubOptionCode);
                 clsScheme.FundManagername = Utils.ReplaceApostrophe(clsScheme.FundManagername);
                 clsScheme.BenchMarkIndex = Utils.ReplaceApostrophe(clsScheme.BenchMarkIndex);
                 clsScheme.AssetAllocationDetails = Utils.ReplaceApostrophe(clsScheme.AssetAllocationDetails);

@@ -193,11 +193,6 @@ namespace MFComp
 
 
 
-		/// <summary>
-		/// These texts do not line up with their codes from MF058 onwards. The date, period and
-		/// amount texts carry MF060, MF061 and MF062, while their codes are MF061, MF062 and MF063,
-		/// and MF060 is shared with the aggregate amount text.
-		/// </summary>
 		public static string STR_INVALID_SIP_TEXT="MF053:SIP Order is not allowed for this scheme.";
 		public static string STR_INVALID_SWP_TEXT="MF054:SWP Order is not allowed for this scheme.";
 		public static string STR_INVALID_STP_TEXT="MF055:STP Order is not allowed for this scheme.";
@@ -206,9 +201,9 @@ namespace MFComp
 		public static string STR_INVALID_MIN_SIP_DUES_TEXT="MF058:Please Enter Enrolment Period Greater than Minimum Dues.";
 		public static string STR_INVALID_MAX_SIP_DUES_TEXT="MF059:Please Enter Enrolment Period less than Maximum Dues.";
 		public static string STR_INVALID_MIN_SIP_AGGREGATEAMOUNT_TEXT="MF060:Please Enter Amount Greater than Minimum Aggregate Amount.";
-		public static string STR_INVALID_SYSTEMATIC_DATE_TEXT="MF060:Please Enter Starting Date from available Starting Dates.";
-		public static string STR_INVALID_SYSTEMATIC_PERIOD_TEXT="MF061:Please Enrolment Period Greater than Minimum Period.";
-		public static string STR_INVALID_SYSTEMATIC_AMOUNT_TEXT="MF062:Please Enter Amount Greater than Minimum Amount.";
+		public static string STR_INVALID_SYSTEMATIC_DATE_TEXT="MF061:Please Enter Starting Date from available Starting Dates.";
+		public static string STR_INVALID_SYSTEMATIC_PERIOD_TEXT="MF062:Please Enrolment Period Greater than Minimum Period.";
+		public static string STR_INVALID_SYSTEMATIC_AMOUNT_TEXT="MF063:Please Enter Amount Greater than Minimum Amount.";
 	
 		
 

@@ -225,7 +225,7 @@ namespace MFComp.Tests
             }, arrResult);
         }
 
-        /// <summary>J25: a cancel and a reject set the orders' statuses and refund what they blocked; a cancelled order can no longer be modified.</summary>
+        /// <summary>J25: a cancel and a reject set the orders' statuses and refund what they blocked, once; a cancelled order can no longer be modified.</summary>
         [Fact]
         public void CancelAndRejectRefundTheBlockedMoneyAndLockTheOrder()
         {
@@ -238,10 +238,12 @@ namespace MFComp.Tests
             {
                 FundDetails.CancelOrRejectTransaction("CANCEL", "P", a[0], WebHost.UserId, a[2], a[2], a[1], "", "", false, false).ToString(),
                 FundDetails.CancelOrRejectTransaction("REJECT", "P", a[0], WebHost.UserId, a[3], a[3], a[1], "", "Cheque bounced", false, false).ToString(),
+                FundDetails.CancelOrRejectTransaction("CANCEL", "P", a[0], WebHost.UserId, a[2], a[2], a[1], "", "", false, false).ToString(),
+                FundDetails.CancelOrRejectTransaction("REJECT", "P", a[0], WebHost.UserId, a[3], a[3], a[1], "", "Again", false, false).ToString(),
                 MFCommonFunctions.GetClientAvailableBalance(a[0]).ToString(CultureInfo.InvariantCulture),
                 MFCommonFunctions.GetRMSClientAvailableBalance(MFCommonFunctions.PGConnString(), a[0]).ToString(CultureInfo.InvariantCulture)
             });
-            Assert.Equal(new[] { "True", "True", "20000", "20000" }, arrResult);
+            Assert.Equal(new[] { "True", "True", "False", "False", "20000", "20000" }, arrResult);
             Assert.Equal("5\t\t" + WebHost.UserId, Row(strCancelled, "nOrderStatus, sRejectionReason, sModifiedBy"));
             Assert.Equal("4\tCheque bounced", Row(strRejected, "nOrderStatus, sRejectionReason"));
             Assert.Equal(new[] { "MF074", strCancelled, "Transaction already cancelled" }, Purchase(strClientId, arrScheme[0], arrScheme[1], 7000, strCancelled));
@@ -313,7 +315,7 @@ namespace MFComp.Tests
             Assert.Equal("MF001", Redeem(arrHolder[0], arrScheme, arrHolder[1], 100, 0, "Y")[0]);
         }
 
-        /// <summary>J18: a switch stores both legs under one SQL transaction, the switch-in leg with its reinvest flag; cancelling it cancels both legs.</summary>
+        /// <summary>J18: a switch stores both legs under one SQL transaction, the switch-in leg with its reinvest flag; cancelling it cancels both legs, and a reject then finds none.</summary>
         [Fact]
         public void SwitchStoresBothLegsTogetherAndACancelTakesBoth()
         {
@@ -339,6 +341,8 @@ namespace MFComp.Tests
             Assert.True(WebHost.Instance.Page(new[] { arrHolder[0], arrScheme[1], arrSwitch[1] }, a =>
                 FundDetails.CancelOrRejectTransaction("CANCEL", "SO", a[0], WebHost.UserId, a[2], a[2], a[1], "", "", false, false)));
             Assert.Equal("5\n5\n", Database.Sql("SELECT nOrderStatus FROM tblTransactionRequests WHERE nBaseTransactionSeqNo = " + arrSwitch[1]));
+            Assert.False(WebHost.Instance.Page(new[] { arrHolder[0], arrScheme[1], arrSwitch[1] }, a =>
+                FundDetails.CancelOrRejectTransaction("REJECT", "SO", a[0], WebHost.UserId, a[2], a[2], a[1], "", "Again", false, false)));
         }
     }
 }

@@ -245,17 +245,18 @@ namespace MFComp.Tests
                 Sheet(strFile, "Dividend", "PROD_CODE", "FOLIO_NO", "FIRST_NAME", "TRXN_DATE", "MODIFY_TAG"));
         }
 
-        /// <summary>J36: as J35, with the AMC's broker code through its upload.</summary>
+        /// <summary>J36: as J35, with the AMC's broker code through its upload; the scheme goes out as the AMC's code.</summary>
         [Fact]
         public void NominationExportWritesThePendingNominationsOnceAndThenFindsNone()
         {
             string strAMCCode = MastersTests.NewAmc(), strClientId = InvestorTests.NewClientId(), strClientId2 = InvestorTests.NewClientId();
+            string strScheme = SchemeTests.ImportScheme(strAMCCode, "AMCSchemeCode=NOMEQ");
             Assert.Equal("1/1/0", MastersTests.Upload("BrokerCode", null, strAMCCode + ",ARN-1234,U1,")[0]);
             InvestorTests.PlaceInvestor(strClientId);
             InvestorTests.PlaceInvestor(strClientId2, WebHost.UserId, "SAFName = 'Ravi'", "SALName = 'Iyer'");
             Database.Sql("INSERT INTO tblNomination (nUnitId, sUserId, sAMCCode, sSchemeCode, sFolioNo, sNomineeName, sRelation, dtDOB, sGuardianFirstName, sGuardianLastName, dtNominationDate) VALUES (7, '"
-                + strClientId + "', '" + strAMCCode + "', '" + strAMCCode + "EQ', 'F100', 'Meera Rao', 'Daughter', '2010-03-25', 'Asha', 'Rao', '2024-01-15'), (8, '"
-                + strClientId2 + "', '" + strAMCCode + "', '" + strAMCCode + "EQ', 'F200', 'Uma Iyer', 'Spouse', '1982-11-02', '', '', '2024-02-01')");
+                + strClientId + "', '" + strAMCCode + "', '" + strScheme + "', 'F100', 'Meera Rao', 'Daughter', '2010-03-25', 'Asha', 'Rao', '2024-01-15'), (8, '"
+                + strClientId2 + "', '" + strAMCCode + "', '" + strScheme + "', 'F200', 'Uma Iyer', 'Spouse', '1982-11-02', '', '', '2024-02-01')");
             string strFile = Path.Combine(Path.GetTempPath(), strAMCCode + ".xls");
 
             string[] arrResult = WebHost.Instance.Page(new[] { strAMCCode, strFile }, a =>
@@ -266,8 +267,8 @@ namespace MFComp.Tests
             Assert.Equal(new[] { "True/False/No Records found." }, arrResult);
             Assert.Equal(new[]
             {
-                "AB|" + strClientId + "|NOM|ARN-1234|F100|" + strAMCCode + "EQ|Asha|Rao|Daughter|03/25/2010|01/15/2024|Asha Rao",
-                "AB|" + strClientId2 + "|NOM|ARN-1234|F200|" + strAMCCode + "EQ|Ravi|Iyer|Spouse|11/02/1982|02/01/2024| "
+                "AB|" + strClientId + "|NOM|ARN-1234|F100|NOMEQ|Asha|Rao|Daughter|03/25/2010|01/15/2024|Asha Rao",
+                "AB|" + strClientId2 + "|NOM|ARN-1234|F200|NOMEQ|Ravi|Iyer|Spouse|11/02/1982|02/01/2024| "
             }, Sheet(strFile, "Nomination", "AMC_CODE", "USER_CODE", "TRANS_TYPE", "BROKER_CODE", "FOLIO_NO", "SCHEME_CODE", "FIRST_NAME", "LAST_NAME", "NOM_RELATION", "NOM_DOB", "NOM_DATE", "NOM_GUARDIAN"));
         }
     }

@@ -152,13 +152,14 @@ namespace MFComp.Tests
             Assert.Equal("EQUITY FUND GROWTH|GROWTH|0\n", Database.Sql("SELECT CONCAT_WS('|', sSchemeName, sOptionCode, nDivReInvestFlag) FROM tblSchemeMaster WHERE sSchemeCode LIKE 'RMF" + strRMFCode + "%'"));
         }
 
-        /// <summary>J12: the exported sheet, imported again in the DEFAULT format, gives back the same schemes.</summary>
+        /// <summary>J12: the exported sheet, imported again in the DEFAULT format, gives back the same schemes, quotes in their codes included.</summary>
         [Fact]
         public void ExportedSchemeMasterImportsBackToTheSameSchemes()
         {
             string strAMCCode = "E" + MastersTests.Letters(7);
             string strFull = ImportScheme(strAMCCode, arrFullScheme);
-            string strClosed = ImportScheme(strAMCCode, "RedeemFlag=N", "MinRedeemAmount=0", "RedeemMultiplesAmount=0", "Status=0");
+            string strClosed = ImportScheme(strAMCCode, "RedeemFlag=N", "MinRedeemAmount=0", "RedeemMultiplesAmount=0", "Status=0", "PlanCode=Children's Gift",
+                "OptionCode=Div'd", "SubOptionCode=Pay'out");
             string strQuery = "SELECT * FROM tblSchemeMaster WHERE sAMCCode = '" + strAMCCode + "' ORDER BY 1; SELECT * FROM tblSchemeSIPDetails WHERE sSchemeCode LIKE '"
                 + strAMCCode + "%' ORDER BY 1, 2; SELECT * FROM tblSchemeSWPDetails WHERE sSchemeCode LIKE '" + strAMCCode + "%' ORDER BY 1, 2; SELECT * FROM tblSchemeSTPDetails WHERE sSchemeCode LIKE '"
                 + strAMCCode + "%' ORDER BY 1, 2";
@@ -185,7 +186,7 @@ namespace MFComp.Tests
             Assert.Equal(strBefore, Database.Sql(strQuery));
         }
 
-        /// <summary>J13: SchemeDetails gives the imported limits, flags and dates; the scheme look-ups give its codes.</summary>
+        /// <summary>J13: SchemeDetails gives the imported limits, flags and dates; the scheme look-ups give its codes and its option only for its AMC.</summary>
         [Fact]
         public void SchemeDetailsGiveTheImportedLimitsFlagsAndDates()
         {
@@ -207,12 +208,14 @@ namespace MFComp.Tests
                         + " " + d.STPAvailableDatesWeekly + " " + d.STPOutFixedAmtWeekly + " " + d.STPMinPeriodWeekly + " " + d.STPMinBalanceAmount,
                     d.SwitchStartingDate + " " + d.HoldingMode + " " + d.BusinessDay + " " + d.LockInPeriod + " " + d.Expenses,
                     new SchemeDetails(c + "X").IsExist.ToString(), strAMCScheme + " " + strProduct + " " + MFCommonFunctions.GetAMCCode(c) + " "
-                        + string.Join(",", MFCommonFunctions.GetKarvySchemeCode(strAMCScheme, strProduct).Rows.Cast<DataRow>().Select(r => r["sSchemeCode"])) };
+                        + string.Join(",", MFCommonFunctions.GetKarvySchemeCode(strAMCScheme, strProduct).Rows.Cast<DataRow>().Select(r => r["sSchemeCode"])) + " "
+                        + MFCommonFunctions.GetOptionStatusForKarvy(c, MFCommonFunctions.GetAMCCode(c)) + MFCommonFunctions.GetOptionStatusForKarvy(c, "X")
+                        + MFCommonFunctions.GetOptionStatusForKarvy(c + "X", MFCommonFunctions.GetAMCCode(c)) };
             });
             Assert.Equal(new[] { "True True " + strCode + " FUND EQUITY GROWTH OPEN", "True True True True True True True 1",
                 "2010-01-15 1980-01-01 10.0000 STATE BANK 00123 A Rao", "03:00 PM 5000 5000 1000 1", "03:00 PM 500 1 10 1000", "2.25% Nil 1% within a year Annual",
                 "Monthly/Quarterly 1/10/20 ABD 500 12 120 6000", "Monthly True False 5 1000 6 5000", "Monthly/Weekly True False True 1/15 1000 6 ATD 500 12 0",
-                "1/15 Single/Joint Mon-Fri 3 years 2.5%", "False", strAMCSchemeCode + " P" + strAMCSchemeCode + " " + strAMCCode + " " + strCode }, arrDetails);
+                "1/15 Single/Joint Mon-Fri 3 years 2.5%", "False", strAMCSchemeCode + " P" + strAMCSchemeCode + " " + strAMCCode + " " + strCode + " TrueFalseFalse" }, arrDetails);
         }
 
         /// <summary>J14: NAV rows are stored per date and the latest is the scheme's NAV; a row for an unknown scheme is rejected.</summary>

@@ -65,6 +65,12 @@ namespace MFComp.Tests
             return objRequest;
         }
 
+        /// <summary>The refusal's code, with its message when that shows another code.</summary>
+        private static string Shown(TransactionError objError)
+        {
+            return objError.strErrorCode + (objError.strErrorMessage == "" || objError.strErrorMessage.StartsWith(objError.strErrorCode + ":") ? "" : " " + objError.strErrorMessage);
+        }
+
         /// <summary>A date of next month with the day given.</summary>
         private static DateTime NextMonth(int iDay)
         {
@@ -133,7 +139,7 @@ namespace MFComp.Tests
                     + " " + objNext.StartingDate;
                 a[6] = a[8];
                 return new[] { strBalance, strModify, strModified, strNext, MFCommonFunctions.GetClientAvailableBalance(a[0]).ToString(Inv),
-                    Request(new TransactionRequestSIP(), "SIP", a).ValidateSIPRequest().strErrorCode };
+                    Shown(Request(new TransactionRequestSIP(), "SIP", a).ValidateSIPRequest()) };
             });
             Assert.Equal(new[] { "19000", "MF001 MF001", "18500", "MF001 MF001 " + Day(dtStart), "17000", "MF061" }, arrResult);
             string strStart = dtStart.ToString("yyyy-MM-dd");
@@ -142,8 +148,8 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J20: a new STP stores the transfer-out and transfer-in orders and the plan; a modify finds the
-        /// transfer-in order; the plan's next instalment keeps its start date; a holding below the plan is refused.
+        /// J20: a new STP stores the transfer-out and transfer-in orders and the plan; the plan's next instalment
+        /// keeps its start date; a modify after it changes the first instalment's two orders; a holding below the plan is refused.
         /// </summary>
         [Fact]
         public void StpPlanStoresBothLegsAndThePlanAndItsInstalmentKeepsTheStartDate()
@@ -160,17 +166,20 @@ namespace MFComp.Tests
             {
                 TransactionRequestSTP objSTP = Request(new TransactionRequestSTP(), "STP", a);
                 string strNew = objSTP.ValidateSTPRequest().strErrorCode + " " + objSTP.SaveSTPRequest();
-                string strModifyIn = new TransactionRequestSTP(objSTP.TransactionSeqNo, "2").STPInTransactionSeqNo;
                 TransactionRequestSTP objNext = new TransactionRequestSTP(objSTP.TransactionSeqNo);
                 string strNext = objNext.ValidateSTPInstalmentRequest().strErrorCode + " " + objNext.SaveSTPRequest() + " " + objNext.StartingDate;
+                a[3] = "1200";
+                TransactionRequestSTP objModify = Request(new TransactionRequestSTP(objSTP.TransactionSeqNo, "2"), "STP", a);
+                string strModify = (objModify.STPInTransactionSeqNo == objSTP.STPInTransactionSeqNo) + " " + objModify.ValidateSTPRequest().strErrorCode + " " + objModify.SaveSTPRequest();
+                a[3] = "1000";
                 a[8] = "5000";
-                return new[] { strNew, objSTP.TransactionSeqNo, (strModifyIn == objSTP.STPInTransactionSeqNo).ToString(), strNext,
+                return new[] { strNew, objSTP.TransactionSeqNo, strModify, strNext,
                     Request(new TransactionRequestSTP(), "STP", a).ValidateSTPRequest().strErrorCode };
             });
             string strStart = dtStart.ToString("yyyy-MM-dd");
-            Assert.Equal(new[] { "MF001 True", arrResult[1], "True", "MF001 True " + dtStart.ToString("MM/dd/yyyy", Inv), "MF021" }, arrResult);
-            Assert.Equal("STP|1000|6000|Monthly|" + strStart + "|6|6|2|" + strStart + "|" + strIn + "|Fixed", Plan(arrResult[1]));
-            Assert.Equal(new[] { "TO|1|1|" + strOut + "|1000|" + strStart, "TI|1|2|" + strIn + "|1000|" + strStart,
+            Assert.Equal(new[] { "MF001 True", arrResult[1], "True MF001 True", "MF001 True " + dtStart.ToString("MM/dd/yyyy", Inv), "MF021" }, arrResult);
+            Assert.Equal("STP|1200|7200|Monthly|" + strStart + "|6|6|2|" + strStart + "|" + strIn + "|Fixed", Plan(arrResult[1]));
+            Assert.Equal(new[] { "TO|1|1|" + strOut + "|1200|" + strStart, "TI|1|2|" + strIn + "|1200|" + strStart,
                 "TO|2|1|" + strOut + "|1000|" + strStart, "TI|2|2|" + strIn + "|1000|" + strStart }, Orders(arrResult[1]));
         }
 
@@ -191,7 +200,7 @@ namespace MFComp.Tests
                 TransactionRequestSWP objNext = new TransactionRequestSWP(objSWP.TransactionSeqNo);
                 string strNext = objNext.ValidateSWPInstalmentRequest().strErrorCode + " " + objNext.SaveSWPRequest() + " " + objNext.StartingDate;
                 a[3] = "900";
-                return new[] { strNew, objSWP.TransactionSeqNo, strNext, Request(new TransactionRequestSWP(), "SWP", a).ValidateSWPRequest().strErrorCode };
+                return new[] { strNew, objSWP.TransactionSeqNo, strNext, Shown(Request(new TransactionRequestSWP(), "SWP", a).ValidateSWPRequest()) };
             });
             string strStart = dtStart.ToString("yyyy-MM-dd");
             Assert.Equal(new[] { "MF001 True", arrResult[1], "MF001 True " + dtStart.ToString("MM/dd/yyyy", Inv), "MF063" }, arrResult);
@@ -201,8 +210,8 @@ namespace MFComp.Tests
 
         /// <summary>
         /// J22: the plan list for an admin holds its users' running plans after writing off the missed
-        /// instalments of a quarterly plan placed four months ago, a quarter at a time, and stopping a CAMS plan
-        /// at its second missed instalment; the alerts of a date window for a client and, to be exported or to be
+        /// instalments of a quarterly plan placed four months ago, a quarter at a time, ending a two-due one placed
+        /// seven months ago at its last due and stopping a CAMS plan at its second missed instalment; the alerts of a date window for a client and, to be exported or to be
         /// placed, for an admin; a plan's last error.
         /// </summary>
         [Fact]
@@ -212,19 +221,21 @@ namespace MFComp.Tests
             string strAMCCode = MastersTests.NewAmc();
             InvestorTests.PlaceInvestor(strClientId, strAdminId);
             InvestorTests.PlaceInvestor(strOther);
-            FundTests.Fund(strClientId, 5000);
+            FundTests.Fund(strClientId, 6000);
             FundTests.Fund(strOther, 5000);
             string strCode = SchemeTests.ImportScheme(strAMCCode, "SIPFlag=Y", "SIPFreq=Monthly/Quarterly", "SIPMonthlyStartingDate=15", "SIPQuarterlyStartingDate=Any Business Day");
             string strStart = Day(NextMonth(15));
             string[][] arrPlaced = { PlaceSIP(strClientId, strAMCCode, strCode, "1000", "Monthly", "12", strStart),
-                PlaceSIP(strClientId, strAMCCode, strCode, "2000", "Quarterly", "8", Day(DateTime.Today)), PlaceSIP(strOther, strAMCCode, strCode, "1000", "Monthly", "6", strStart) };
+                PlaceSIP(strClientId, strAMCCode, strCode, "2000", "Quarterly", "8", Day(DateTime.Today)), PlaceSIP(strOther, strAMCCode, strCode, "1000", "Monthly", "6", strStart),
+                PlaceSIP(strClientId, strAMCCode, strCode, "1000", "Quarterly", "2", Day(DateTime.Today)) };
             string[] arrCams = OrdersTests.PlaceScheme("SIPFlag=Y", "SIPFreq=Monthly", "SIPMonthlyStartingDate=Any Business Day");
             string[] arrCamsPlan = PlaceSIP(strClientId, arrCams[0], arrCams[1], "1000", "Monthly", "12", Day(DateTime.Today));
             Assert.All(arrPlaced.Concat(new[] { arrCamsPlan }), p => Assert.Equal("MF001 MF001", p[0] + " " + p[1]));
-            // The quarterly plan four months and the CAMS plan ten months after they were placed (time cannot pass in a test).
+            // The quarterly plans four and seven months and the CAMS plan ten months after they were placed (time cannot pass in a test).
             DateTime dtPlaced = DateTime.Today.AddMonths(-4);
             Database.Sql("UPDATE tblSystematicTransactions SET dtStartDate = '" + dtPlaced.ToString("yyyy-MM-dd") + "', dtNextTransactionDate = dtStartDate"
-                + " WHERE nTransactionSeqNo = " + arrPlaced[1][2] + "; UPDATE tblSystematicTransactions SET dtStartDate = '"
+                + " WHERE nTransactionSeqNo = " + arrPlaced[1][2] + "; UPDATE tblSystematicTransactions SET dtStartDate = '" + DateTime.Today.AddMonths(-7).ToString("yyyy-MM-dd")
+                + "', dtNextTransactionDate = dtStartDate WHERE nTransactionSeqNo = " + arrPlaced[3][2] + "; UPDATE tblSystematicTransactions SET dtStartDate = '"
                 + DateTime.Today.AddMonths(-10).ToString("yyyy-MM-dd") + "', dtNextTransactionDate = dtStartDate WHERE nTransactionSeqNo = " + arrCamsPlan[2]);
             string[] arrResult = WebHost.Instance.Page(new[] { strAdminId, strOther, arrPlaced[0][2], DateTime.Today.ToString("MM/dd/yyyy", Inv), DateTime.Today.AddMonths(4).ToString("MM/dd/yyyy", Inv) }, a =>
             {
@@ -241,6 +252,7 @@ namespace MFComp.Tests
             string strQuarterly = arrPlaced[1][2] + "|" + dtPlaced.AddMonths(3).AddMonths(3).ToString("yyyy-MM-dd") + "|6|2|3|";
             Assert.Equal(new[] { strMonthly + "," + strQuarterly, "True " + strMonthly + "Mandate rejected," + strQuarterly, arrPlaced[2][2], arrPlaced[0][2], arrPlaced[1][2] }, arrResult);
             Assert.Equal("10|2|0", Database.Sql("SELECT CONCAT_WS('|', nRemainingDues, nFailedAttempts, nStatus) FROM tblSystematicTransactions WHERE nTransactionSeqNo = " + arrCamsPlan[2]).Trim());
+            Assert.Equal("0|2|3|2", Database.Sql("SELECT CONCAT_WS('|', nRemainingDues, nFailedAttempts, nInstallmentId, nStatus) FROM tblSystematicTransactions WHERE nTransactionSeqNo = " + arrPlaced[3][2]).Trim());
         }
 
         /// <summary>
@@ -300,8 +312,8 @@ namespace MFComp.Tests
                 new[] { "1000", "6", strOther, "10", "9000", "Fixed", strIn }
             };
             string[] arrCodes = WebHost.Instance.Page(arrCases.Select(c => string.Join("|", new[] { strClientId, strAMCCode, strOut, c[0], "Monthly" }.Concat(c.Skip(1)))).ToArray(),
-                a => a.Select(c => Request(new TransactionRequestSTP(), "STP", c.Split('|')).ValidateSTPRequest().strErrorCode)
-                    .Concat(a.Select(c => Request(new TransactionRequestSWP(), "SWP", c.Split('|')).ValidateSWPRequest().strErrorCode)).ToArray());
+                a => a.Select(c => Shown(Request(new TransactionRequestSTP(), "STP", c.Split('|')).ValidateSTPRequest()))
+                    .Concat(a.Select(c => Shown(Request(new TransactionRequestSWP(), "SWP", c.Split('|')).ValidateSWPRequest()))).ToArray());
             Assert.Equal(new[] { "MF001", "MF067", "MF066", "MF062", "MF072", "MF047", "MF061", "MF001", "MF067", "MF001", "MF062", "MF072", "MF047", "MF001" }, arrCodes);
         }
     }
