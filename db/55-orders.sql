@@ -125,24 +125,26 @@ END$$
 
 -- Both legs of a switch (SO/SI) or a transfer (TO/TI) under the base id: 'REC' rejects, 'CAN' cancels; as
 -- above, only open legs, else an error.
-CREATE PROCEDURE stp_DeleteSwitchTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
-  IN Status VARCHAR(3), IN RejectionReason VARCHAR(255))
+CREATE PROCEDURE stp_CancelOrRejectLegs(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
+  IN Status VARCHAR(3), IN RejectionReason VARCHAR(255), IN OutType VARCHAR(5), IN InType VARCHAR(5))
 BEGIN
   UPDATE tblTransactionRequests t SET t.nOrderStatus = IF(Status = 'REC', 4, 5), t.sRejectionReason = RejectionReason,
     t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
-  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('SO', 'SI')
+  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN (OutType, InType)
     AND t.nOrderStatus NOT IN (3, 4, 5);
   IF ROW_COUNT() = 0 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No open order to cancel or reject'; END IF;
+END$$
+
+CREATE PROCEDURE stp_DeleteSwitchTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
+  IN Status VARCHAR(3), IN RejectionReason VARCHAR(255))
+BEGIN
+  CALL stp_CancelOrRejectLegs(ClientId, BaseTransactionSeqNo, AdminId, Status, RejectionReason, 'SO', 'SI');
 END$$
 
 CREATE PROCEDURE stp_DeleteSTPTransaction(IN ClientId VARCHAR(30), IN BaseTransactionSeqNo VARCHAR(30), IN AdminId VARCHAR(30),
   IN Status VARCHAR(3), IN RejectionReason VARCHAR(255))
 BEGIN
-  UPDATE tblTransactionRequests t SET t.nOrderStatus = IF(Status = 'REC', 4, 5), t.sRejectionReason = RejectionReason,
-    t.sModifiedBy = AdminId, t.dtCurrentDateTime = NOW()
-  WHERE t.nBaseTransactionSeqNo = BaseTransactionSeqNo AND t.sUserId = ClientId AND t.sTransactionType IN ('TO', 'TI')
-    AND t.nOrderStatus NOT IN (3, 4, 5);
-  IF ROW_COUNT() = 0 THEN SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No open order to cancel or reject'; END IF;
+  CALL stp_CancelOrRejectLegs(ClientId, BaseTransactionSeqNo, AdminId, Status, RejectionReason, 'TO', 'TI');
 END$$
 
 DELIMITER ;
