@@ -150,6 +150,10 @@ namespace MFComp
         public int SetACLDetails(string strUserId, int iIndex, int iValue)
         {
             string strACLDetails = GetACLDetails(strUserId);
+            if (intRetVal != 0)
+            {
+                return -1;
+            }
             try
             {
 
