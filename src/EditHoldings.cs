@@ -182,6 +182,7 @@ namespace MFComp
             }
             catch( Exception ex )
             {
+                strErrorMsg = ex.Message;
                 df.CloseConnection();
                 LogWriter.WriteLog( "EditHoldings.cs", "SetEditHolding", ex.Message , "MF" );
             }
