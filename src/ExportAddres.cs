@@ -34,9 +34,9 @@ namespace MFComp
         {
             try
             {
-                // Reset per call. intNoOfRecords is not reset here, so a second call on the same
-                // instance counts on from the first call's total.
+                // Reset per call, including intNoOfRecords, so each call counts only its own rows.
                 intRetVal = 0;
+                intNoOfRecords = 0;
                 strErrorMessage = string.Empty;
                 strQuery = string.Empty;
                 string strRTACode = string.Empty;
@@ -156,10 +156,12 @@ namespace MFComp
                     }
 
                     // Every user was skipped for lack of a folio. The workbook and its empty sheet
-                    // are already created, and the connection stays open on this path.
+                    // are already created.
                     if (intNoOfRecords <= 0)
                     {
                         strErrMessage = "No Records found.";
+                        objOleDbConnection.Close();
+                        objOleDbCommand.Dispose();
                         return false;
                     }
                     objOleDbConnection.Close();
@@ -228,6 +230,8 @@ namespace MFComp
                     if (intNoOfRecords <= 0)
                     {
                         strErrMessage = "No Records found.";
+                        objOleDbConnection.Close();
+                        objOleDbCommand.Dispose();
                         return false;
                     }
                     objOleDbConnection.Close();
