@@ -128,6 +128,8 @@ namespace MFComp
 					catch (Exception e)
 					{
 						MFComp.Component.LogWriter.WriteLog("WebAdmin/MFComp/ExportDividend.cs","Create table : Unable to Create Excel File ",e.ToString(),"MF");
+						xlConnection.Close();
+						xlCommand.Dispose();
 						return false;
 					}
 						
@@ -200,6 +202,8 @@ namespace MFComp
 									catch (Exception e)
 									{
 										MFComp.Component.LogWriter.WriteLog("WebAdmin/MFComp/ExportDividend.cs","Insert Transactions : Unable to Insert Transactions in Transaction Files",e.ToString(),"MF");
+										xlConnection.Close();
+										xlCommand.Dispose();
 										return false;
 									}
 							
