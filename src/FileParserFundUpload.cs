@@ -79,8 +79,7 @@ namespace MFComp
                     TotalRecords++;
 
                     // An empty line is flagged here, but the column reads below still run on the
-                    // split result. If that result has fewer fields than a configured position,
-                    // the index throws and the whole import ends in the catch.
+                    // split result, which has an empty field for each column that the line lacks.
                     if (strBuffer == "")
                     {
                         sbErrorLine.Append("\r\n- All fields are blank in record.");
@@ -88,13 +87,10 @@ namespace MFComp
                     }
 
                     //Split CSV string
-                    strSplitRow = Utils.SplitCsv(strBuffer);
+                    strSplitRow = Utils.SplitCsv(strBuffer, htFileFormatData.Count);
 
                     //Fetch Client Id
                     intOrder = int.Parse(htFileFormatData["USERID"].ToString());
-                    // A line with fewer fields than the USERID, CREDITAMOUNT or DEBITAMOUNT
-                    // position throws IndexOutOfRangeException, which ends the whole import and
-                    // does not fail just this row.
                     strClientID = strSplitRow[intOrder - 1];
 
                     //Fetch Credit Amount
@@ -211,11 +207,19 @@ namespace MFComp
                     DataTable dtUserDetail = new DataTable();
 
                     // The user lookup runs even when the client id failed validation. If it
-                    // returns no rows, Rows[0] throws and the whole import stops.
+                    // returns no rows, the row fails and the import goes on.
                     dtUserDetail = objFunds.UserDetails(MFCommonFunctions.WAConnString(), strClientID);
                     string strGroupId = "";
 
-                    strGroupId = dtUserDetail.Rows[0]["sGroupId"].ToString();
+                    if (dtUserDetail.Rows.Count > 0)
+                    {
+                        strGroupId = dtUserDetail.Rows[0]["sGroupId"].ToString();
+                    }
+                    else
+                    {
+                        sbErrorLine.Append("\r\n- Client details not found.");
+                        blnProcessRecord = false;
+                    }
 
                     //Validate DebitAmount
                     if (strDebitAmt.Trim() != "")
@@ -230,7 +234,7 @@ namespace MFComp
                                     // same row is valid, because that credit is added to the
                                     // available funds. When the credit is invalid, blnDebitAmtFlag
                                     // stays true, but the row has already failed.
-                                    if (blnCreditAmtFlag == true)
+                                    if (blnCreditAmtFlag == true && dtUserDetail.Rows.Count > 0)
                                     {
                                         //Amount
                                         double dbAmount = 0;

@@ -131,6 +131,23 @@ namespace MFComp
             } );
         }
 
+        /// <summary>
+        /// Splits like SplitCsv and adds an empty field for each of the intFields columns that the
+        /// line lacks, so a blank or short line reads as empty values.
+        /// </summary>
+        public static string[] SplitCsv( string values, int intFields )
+        {
+            string[] strArray = SplitCsv( values );
+            int intLength = strArray.Length;
+            if( intLength < intFields )
+            {
+                Array.Resize( ref strArray, intFields );
+                for( int i = intLength; i < intFields; i++ )
+                    strArray[ i ] = "";
+            }
+            return strArray;
+        }
+
         public static string ReplaceApostrophe( string strString )
         {
             return strString.Replace( "'", "''" );

@@ -68,7 +68,7 @@ namespace MFComp.Tests
 
         /// <summary>
         /// The fund upload's row rules: a debit may use the credit of its row; zero, three decimals, letters, no
-        /// amount and a client of another admin are refused; a client without a ledger row ends the import.
+        /// amount, a client of another admin and an unknown client are refused, and the import goes on after them.
         /// </summary>
         [Fact]
         public void FundUploadRowRules()
@@ -78,13 +78,14 @@ namespace MFComp.Tests
             FundTests.Fund(strOther, 10);
             string[] arrResult = Upload("FUNDUPLOAD", strClientId + ",50,150", strClientId + ",0,", strClientId + ",10.555,", strClientId + ",,abc",
                 strClientId + ",,", strOther + ",10,", "NOSUCH,10,", strClientId + ",10,");
-            Assert.Equal("7/1/5", arrResult[0]);
+            Assert.Equal("8/2/6", arrResult[0]);
             Assert.Contains("FOR ROW : 3 ========\r\n- Credit amount can not be less than zero.", arrResult[1]);
             Assert.Contains("FOR ROW : 4 ========\r\n- Please enter Credit amount with max 2 decimals.", arrResult[1]);
             Assert.Contains("FOR ROW : 5 ========\r\n- Debit amount contains invalid characters.", arrResult[1]);
             Assert.Contains("FOR ROW : 6 ========\r\n- Credit and Debit amount does not exist.", arrResult[1]);
             Assert.Contains("FOR ROW : 7 ========\r\n- Client ID is either invalid or inactive.", arrResult[1]);
-            Assert.Equal(new[] { "0", "10" }, new[] { Balance(strClientId), Balance(strOther) });
+            Assert.Contains("FOR ROW : 8 ========\r\n- Client ID is either invalid or inactive.\r\n- Client details not found.", arrResult[1]);
+            Assert.Equal(new[] { "10", "10" }, new[] { Balance(strClientId), Balance(strOther) });
         }
 
         /// <summary>
