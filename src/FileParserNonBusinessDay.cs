@@ -45,7 +45,7 @@ namespace MFComp
                         buffer.Append("\r\n- All fields are blank in record.");
                         blnValidated = false;
                     }
-                    strArrFileData = Utils.SplitCsv(strLine == "" ? new string(',', htFileFormatData.Count) : strLine);
+                    strArrFileData = Utils.SplitCsv(strLine, htFileFormatData.Count);
                     htFileData = new Hashtable();
                     //Split data according to file format
                     intIndex = int.Parse(htFileFormatData["DATE"].ToString());
