@@ -123,7 +123,7 @@ namespace MFComp
                     }
 
 
-                    sRecord = Utils.SplitCsv(strFileRecord);
+                    sRecord = Utils.SplitCsv(strFileRecord, htFileFormatData.Count);
                     htFileData = new Hashtable();
 
 
@@ -1378,7 +1378,7 @@ namespace MFComp
                     {
                         if (strExistingAccNo != "" && strExistingBankId != "")
                         {
-                            if (strExistingAccNo.ToUpper().Trim() != strBankAccNo.ToUpper().Trim() && strExistingBankId.ToUpper().Trim() != strBankId.ToUpper().Trim())
+                            if (strExistingAccNo.ToUpper().Trim() != strBankAccNo.ToUpper().Trim() || strExistingBankId.ToUpper().Trim() != strBankId.ToUpper().Trim())
                             {
 
                                 sb.Append("\r\n- Existing bank details with AMC must match with user bank details.. Import failed");

@@ -168,8 +168,8 @@ namespace MFComp.Tests
         /// <summary>
         /// The order upload's row rules: a new investor after an existing one keeps the new investor's minimum, and a
         /// scheme without NAV gets no price from the row before; an unknown client, a folio unknown or missing, a scheme
-        /// of another AMC, a switch by units without units into its own scheme and a SIP without a valid date and frequency
-        /// are refused.
+        /// of another AMC, a switch by units without units into its own scheme, a SIP without a valid date and frequency
+        /// and an order from another of the investor's accounts at the bank of the folio (registrar DISPL) are refused.
         /// </summary>
         [Fact]
         public void OrderUploadRowRules()
@@ -180,6 +180,11 @@ namespace MFComp.Tests
             string strClientId = OrdersTests.FundedClient(20000), strNew = OrdersTests.FundedClient(20000), strFolioNo = "F" + MastersTests.Letters(9);
             HoldingsTests.PlaceHolding(strClientId, arrScheme[0], arrScheme[1], strFolioNo, 500);
             HoldingsTests.PlaceHolding(strClientId, arrNoNAV[0], arrNoNAV[1], strFolioNo, 500);
+            string[] arrDispl = OrdersTests.PlaceScheme();
+            Database.Sql("UPDATE tblAMCMaster SET sRTACode = 'DISPL' WHERE sAMCCode = '" + arrDispl[0] + "'");
+            MastersTests.Upload("BrokerCode", null, arrDispl[0] + ",ARN-1234,U1,");
+            HoldingsTests.PlaceHolding(strClientId, arrDispl[0], arrDispl[1], strFolioNo, 500);
+            Database.Sql("INSERT INTO tblUserBankDetails VALUES ('AP" + strClientId + "', 2, 'HDFC', 'XX" + strClientId + "', 'SB', 'HDFC Bank', 'Kothrud', 'Pune')");
             string[] arrResult = Upload("TRANSORDER",
                 Order(strClientId, arrScheme, "P", strFolioNo, ",,,,,2000,,,"),
                 Order(strNew, arrScheme, "P", "", ",,,,,2000,,,"),
@@ -190,13 +195,15 @@ namespace MFComp.Tests
                 Order(strClientId, arrScheme, "R", "", "1,10,,,,,,,"),
                 Order(strClientId, new[] { arrScheme[0], arrOther[1] }, "P", strFolioNo, ",,,,,2000,,,"),
                 Order(strClientId, arrScheme, "SWITCH", strFolioNo, "1,,,,,,," + arrScheme[1] + ",N"),
-                Order(strClientId, arrScheme, "SIP", strFolioNo, ",,2030-06-01,Y,12,1000,,,"));
-            Assert.Equal("10/3/7", arrResult[0]);
+                Order(strClientId, arrScheme, "SIP", strFolioNo, ",,2030-06-01,Y,12,1000,,,"),
+                Order(strClientId, arrDispl, "P", strFolioNo, ",,,,,2000,,,").Replace("AC" + strClientId, "XX" + strClientId));
+            Assert.Equal("11/3/8", arrResult[0]);
             foreach (string strReason in new[] { "3 ========\r\n-MF007:Please Enter Purchase Amount Greater than Minimum Purchase Amount.", "6 ========\r\n- User Id does not exist.",
                 "7 ========\r\n- Folio No does not exist in system.Import failed", "8 ========\r\n- Please enter an existing Folio No.Import failed",
                 "9 ========\r\n- Scheme Code does not exist under given AMC Code.",
                 "10 ========\r\n- Switch Units is not Provided.\r\n- Please select different Switch In scheme.You can not Switch in same scheme.",
-                "11 ========\r\n- Start Date should be in DD/MM/YYYY format.\r\n- Frequency should be M (Monthly), Q(Quarterly), W (Weekly), F(Fortnightly) Provided." })
+                "11 ========\r\n- Start Date should be in DD/MM/YYYY format.\r\n- Frequency should be M (Monthly), Q(Quarterly), W (Weekly), F(Fortnightly) Provided.",
+                "12 ========\r\n- Existing bank details with AMC must match with user bank details.. Import failed" })
                 Assert.Contains("====== FOR ROW : " + strReason, arrResult[1]);
             Assert.Equal(arrScheme[1] + "\t20\n" + arrScheme[1] + "\t20\n" + arrNoNAV[1] + "\t0\n",
                 Database.Sql("SELECT sSchemeCode, nPrice FROM tblTransactionRequests WHERE sTransactionType = 'P' AND sUserId IN ('" + strClientId + "', '" + strNew + "') ORDER BY nTransactionSeqNo"));
