@@ -69,7 +69,7 @@ namespace MFComp
 					}
 				
 				
-					strTokens = Utils.SplitCsv ( strFileData == "" ? new string(',', htFileFormatData.Count) : strFileData );
+					strTokens = Utils.SplitCsv ( strFileData, htFileFormatData.Count );
 				
                     htFileData = new Hashtable();
 
