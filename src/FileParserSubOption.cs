@@ -55,7 +55,7 @@ namespace MFComp
 						
 					}
 					
-					strIPdata=Utils.SplitCsv(strInputLine == "" ? new string(',', htFileFormatData.Count) : strInputLine);
+					strIPdata=Utils.SplitCsv(strInputLine, htFileFormatData.Count);
 					htFileData=new Hashtable();
 
 					// Column positions in the format data are 1-based. A configured value of 2
