@@ -40,6 +40,8 @@ namespace MFComp
                 fileStream = new FileStream(strFileName, System.IO.FileMode.Open);
                 //get stream for reading file
                 StreamReader strmReader = new StreamReader(fileStream);
+                try
+                {
                 string[] strArrOfData = null;
                 string strUserId = "", strSchemeCode = "", strAMCCode = "", strReinvestFlag = "", strFolioNo = "",
                     strHoldingType = "", strBalanceUnits = "", strAvgPurchasePrice = "", strCostValue = "", strAccountNo = "",
@@ -75,11 +77,10 @@ namespace MFComp
                         sb.Append("\r\n- All fields are blank in record."); blnAbleToProceed = false;
                     }
 
-                    strArrOfData = Utils.SplitCsv(temp);
+                    strArrOfData = Utils.SplitCsv(temp, htFileFormatData.Count);
 
                     // Column positions come from the format data and are 1-based, hence the -1.
-                    // Each mapped position must exist in the split row. An out-of-range index
-                    // leaves the loop through the outer catch, and later rows are not read.
+                    // A position that the line lacks reads as empty.
                     intRow = int.Parse(htFileFormatData["USERID"].ToString());
                     strUserId = strArrOfData[intRow - 1].ToString().Trim().ToUpper();
 
@@ -651,7 +652,11 @@ namespace MFComp
                             strFolioNo, strHoldingType, strBalanceUnits, strAvgPurchasePrice, strCostValue, strAdmin,
                             strAccountNo, strAccountType, strBankName, strBranchName, strBankCity, strBankId, sb);
                 }
-                strmReader.Close();
+                }
+                finally
+                {
+                    strmReader.Close();
+                }
             }
             catch (Exception e)
             {

@@ -88,15 +88,16 @@ namespace MFComp.Tests
         }
 
         [Fact]
-        public void UnitHoldingUploadStoresOnlineAndOfflineHoldingsWithTheirTransactionsLogsARejectedRowAndReplacesAHolding()
+        public void UnitHoldingUploadStoresOnlineAndOfflineHoldingsWithTheirTransactionsLogsABlankAndARejectedRowAndReplacesAHolding()
         {
             string strClientId = InvestorTests.NewClientId(), strAMCCode = MastersTests.NewAmc(), strSchemeCode = SchemeTests.ImportScheme(strAMCCode);
             string strFolioNo = "F" + strClientId, strOffline = "O" + strClientId;
             InvestorTests.PlaceInvestor(strClientId);
-            string[] arrResult = Upload(Header, Row(strClientId, strSchemeCode, strAMCCode, strFolioNo, 100.5, "Y"), Row(strClientId, strSchemeCode, strAMCCode, strOffline, 20, "Y", "OFFLINE"),
+            string[] arrResult = Upload(Header, Row(strClientId, strSchemeCode, strAMCCode, strFolioNo, 100.5, "Y"), "", Row(strClientId, strSchemeCode, strAMCCode, strOffline, 20, "Y", "OFFLINE"),
                 Row(InvestorTests.NewClientId(), strSchemeCode, strAMCCode, "X1", -5, "Q", "PAPER"));
-            Assert.Equal("3/2/1", arrResult[0]);
-            Assert.Contains("====== FOR ROW : 4 ========\r\n- Client ID is either invalid or inactive.\r\n- Dividend Reinvestment Flag should be Y (Dividend Reinvestment), N (Dividend Payout), Z (Growth/Bonus)."
+            Assert.Equal("4/2/2", arrResult[0]);
+            Assert.Contains("====== FOR ROW : 3 ========\r\n- All fields are blank in record.", arrResult[1]);
+            Assert.Contains("====== FOR ROW : 5 ========\r\n- Client ID is either invalid or inactive.\r\n- Dividend Reinvestment Flag should be Y (Dividend Reinvestment), N (Dividend Payout), Z (Growth/Bonus)."
                 + "\r\n- Invalid Folio Type.Folio Type should be ONLINE or OFFLINE.\r\n- Balance Units contains negative value.\r\n- Cost Value contains negative value.\n***", arrResult[1]);
             Assert.Equal(new[] { "100.5", "20", "120.5" }, Units(strClientId, strSchemeCode + "|" + strFolioNo, strSchemeCode + "|" + strOffline, strSchemeCode));
             Assert.Equal(strOffline + "\tOFFLINE\t\n" + strFolioNo + "\tONLINE\tAC" + strClientId + "\n",
