@@ -192,7 +192,7 @@ namespace MFComp
             {
                 // An exception here returns false without increasing FailedRecords, so that row is
                 // counted in TotalRecords but not in either outcome.
-                Component.LogWriter.WriteLog("ImportAMFISchemeMappingExcelParser.cs", "Validation" + clsImport.SchemeCode, err.StackTrace.ToString(), "MF");
+                Component.LogWriter.WriteLog("ImportAMFISchemeMappingExcelParser.cs", "Validation()", err.StackTrace.ToString(), "MF");
                 Component.LogWriter.WriteLogEndUser(TimeStamp, "An Error occurred while processing Import.");
             }
             return false;
