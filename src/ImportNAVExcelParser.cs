@@ -229,7 +229,7 @@ namespace MFComp
             {
                 // The catch does not add to FailedRecords, so a row that throws here goes
                 // uncounted.
-                MFComp.Component.LogWriter.WriteLog("ImportNAVExcel.cs", "Validation" + clsNAV.AMCSchemeCode, e.StackTrace.ToString(), "MF");
+                MFComp.Component.LogWriter.WriteLog("ImportNAVExcel.cs", "Validation" + (clsNAV != null ? clsNAV.AMCSchemeCode : ""), e.StackTrace.ToString(), "MF");
                 MFComp.Component.LogWriter.WriteLogEndUser(TimeStamp, "An Error occurred while processing Import.");
                 return (false);
             }
