@@ -961,13 +961,13 @@ namespace MFComp
         /// </summary>        
         public static string ValidateUserDetails(string strInvestorName,string strAddress, string strCity, string strPinCode, string strEmail, string strInvestorPANNo,string strDOB,string strGuardianName,string strGuardianPANNO)
         {
+            StringBuilder sb = new StringBuilder();
             try
             {
                 // Collects the names of the missing mandatory fields. For example, a missing city
                 // and PAN number give "Investor City,PAN No not found.Kindly submit user
                 // details.". When all fields are present, it returns "".
                 string retString = "";
-                StringBuilder sb = new StringBuilder();
                 if (string.IsNullOrEmpty(strInvestorName.Trim()))
                 {
                     sb.Append("Name,");
@@ -1003,8 +1003,7 @@ namespace MFComp
                     DateTime age = System.DateTime.Now.Subtract(difference);
                     int retYears = 1;
                     // A birth date later than now makes the subtraction go out of range. The
-                    // exception is logged and "" is returned, which looks the same as a valid
-                    // record.
+                    // exception is logged and a message naming the date of birth is returned.
                     if (age.Year != 1) retYears = age.AddYears(-1).Year;
                     // Guardian name and guardian PAN are required only when a date of birth is
                     // given and the age is under 18.
@@ -1036,7 +1035,8 @@ namespace MFComp
             catch (Exception exc)
             {
                 LogWriter.WriteLog("MFValidation.cs", "ValidateUserDetails", exc.Message, "MF");
-                return "";
+                string strFound = sb.ToString().TrimEnd(',');
+                return "Investor " + (strFound != "" ? strFound + " not found. " : "") + "Date of Birth is not valid.Kindly submit user details.";
             }
         }
     }
