@@ -102,6 +102,8 @@ namespace MFComp
                     catch (Exception ex)
                     {
                         MFComp.Component.LogWriter.WriteLog("WebAdmin/MFComp/SchemeBankDetailsReport.cs", "Create table : Unable to Create Excel File ", ex.ToString(), "MF");
+                        myConnection.Close();
+                        myCommand.Dispose();
                         return false;
                     }
 
