@@ -1388,8 +1388,8 @@ namespace MFComp
         /// <summary>
         /// Reverses the fund movements of a deleted order by re-crediting each debited product,
         /// inside one transaction on the MF database and, for ODIN users, a second one on the ODIN
-        /// database. Returns true whenever the connections open, even if the inner work was rolled
-        /// back.
+        /// database. Returns true only when the work is committed, and false when it is rolled back
+        /// or the connections fail to open.
         /// </summary>
         public bool PGDeleteTransactions(string strTxnNo, string strClientId, string strAdminId, bool bXPlazaEnabled, bool bOdinUser)
         {
@@ -1517,8 +1517,8 @@ namespace MFComp
                             strODINPGConnectionString, mfConnectionString, strWAConnectionString, strClientId, dtDetails.Rows[0]["sGroupId"].ToString(),
                             ((int)ProductConstants.TRADE).ToString(), ((int)ProductConstants.TRADE).ToString(), dblAmount, "FA", bOdinUser, bXPlazaEnabled);
 
-                                        // A refused allocation rolls back both transactions, but
-                                        // the loop and the later Commit still run.
+                                        // A refused allocation rolls back both transactions and
+                                        // ends the reversal as failed.
                                         if (strResponseFundAllocation == "N")
                                         {
                                             sTrans.Rollback();
@@ -1526,7 +1526,7 @@ namespace MFComp
                                             {
                                                 sTransODIN.Rollback();
                                             }
-
+                                            return false;
                                         }
                                     }
                                     else
@@ -1567,6 +1567,7 @@ namespace MFComp
                     {
                         sTransODIN.Rollback();
                     }
+                    return false;
 
                 }
                 finally
