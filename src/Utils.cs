@@ -108,7 +108,7 @@ namespace MFComp
             try
             {
                 string Day = strInputDate.Substring( 0, strInputDate.IndexOf( "-" ) ); //dd
-                string Month = strInputDate.Substring( strInputDate.IndexOf( "-" ) + 1, 2 ); //mm
+                string Month = strInputDate.Substring( strInputDate.IndexOf( "-" ) + 1, strInputDate.LastIndexOf( "-" ) - strInputDate.IndexOf( "-" ) - 1 ); //mm
                 string Year = strInputDate.Substring( strInputDate.LastIndexOf( "-" ) + 1 ); //yyyy
                 strNormalDate = Month.PadLeft( 2, '0' ).Trim() + "-" + Day.PadLeft( 2, '0' ).Trim() + "-" + Year.Trim();
             }
@@ -214,7 +214,7 @@ namespace MFComp
             string strReturn = "";
             for( int i = 0; i < lsobj.Items.Count; i++ )
             {
-                if( lsobj.Items[ i ].Selected && lsobj.Items[ i ].Text != "Any Business Day" && lsobj.Items[ i ].Text != "Last Business Day" )
+                if( lsobj.Items[ i ].Selected && lsobj.Items[ i ].Text != "Any Business Day" && lsobj.Items[ i ].Text != "Last Business Day" && lsobj.Items[ i ].Text != "First Business Day" )
                 {
                     strReturn += lsobj.Items[ i ].Text + "/";
                 }
@@ -583,15 +583,15 @@ namespace MFComp
             {
                 //a.	If the option text contains “Reinvestment” in it (disregarding terms with HYPHEN), 
                 // it becomes by default “REINVESTMENT” row even if FIELD MARKED as “Dividend Reinvestment” is False. 
-                if( strOptionCode.Contains( "REINVESTMENT" ) || strOptionCode.Contains( "RE-INVESTMENT" ) )
+                if( strOptionCode.ToUpper().Contains( "REINVESTMENT" ) || strOptionCode.ToUpper().Contains( "RE-INVESTMENT" ) )
                 {
                     return "REINVESTMENT";
                 }
-                else if( strOptionCode.Contains( "DIVIDEND" ) )
+                else if( strOptionCode.ToUpper().Contains( "DIVIDEND" ) )
                 {
                     return "DIVIDEND";
                 }
-                else if( strOptionCode.Contains( "GROWTH" ) || strOptionCode.Contains( "BONUS" ) )
+                else if( strOptionCode.ToUpper().Contains( "GROWTH" ) || strOptionCode.ToUpper().Contains( "BONUS" ) )
                 {
                     return "GROWTH";
                 }
@@ -851,7 +851,7 @@ namespace MFComp
             if( strDateFormat == "dd-MMM-yyyy" )
                 strRegExp = "^([012]?\\d|3[01])-([Jj][Aa][Nn]|[Ff][Ee][bB]|[Mm][Aa][Rr]|[Aa][Pp][Rr]|[Mm][Aa][Yy]|[Jj][Uu][Nn]|[Jj][Uu][Ll]|[aA][Uu][gG]|[Ss][eE][pP]|[oO][Cc][Tt]|[Nn][oO][Vv]|[Dd][Ee][Cc])-(19|20)\\d\\d$";
             else if( strDateFormat == "dd/MM/yyyy" )
-                strRegExp = @"^([012]?\d|3[01])/([01]?\d|1[01])/(19|20)\d\d$";
+                strRegExp = @"^([012]?\d|3[01])/(0?[1-9]|1[012])/(19|20)\d\d$";
 
             Regex re = new Regex( strRegExp );
 
