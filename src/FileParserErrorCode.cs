@@ -48,7 +48,7 @@ namespace MFComp
 					}
 					else
 					{
-						arrCSVData = Utils.SplitCsv(strRecord);  
+						arrCSVData = Utils.SplitCsv(strRecord, htFileFormatData.Count);  
 						htFileData = new Hashtable();
                         
 						iIndex = int.Parse(htFileFormatData["ERRORCODECODE"].ToString());

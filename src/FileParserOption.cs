@@ -62,13 +62,13 @@ namespace MFComp
                         boolImport = false;
                     }
 
-                    strValues = Utils.SplitCsv(strInputStream == "" ? new string(',', htFileFormatData.Count) : strInputStream);
+                    strValues = Utils.SplitCsv(strInputStream, htFileFormatData.Count);
 
                     htFileData = new Hashtable();
 
                     // Positions in the format data are 1-based, so a value of 1 maps to
-                    // strValues[0]; a row with fewer fields than the highest position throws and
-                    // stops the import.
+                    // strValues[0]; a row with fewer fields than the highest position reads the
+                    // missing ones as empty.
                     intArrPosition = int.Parse(htFileFormatData["OPTIONCODE"].ToString());
                     strOptioncode = strValues[intArrPosition - 1].Trim();
                     // Code and name are stored upper-cased, but the checks below use the original

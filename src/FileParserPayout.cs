@@ -102,7 +102,7 @@ namespace MFComp
                         isValidRow = false;
                     }
 
-                    strArr = Utils.SplitCsv(strRow == "" ? new string(',', htFileFormatData.Count) : strRow);
+                    strArr = Utils.SplitCsv(strRow, htFileFormatData.Count);
 
                     htFileData = new Hashtable();
 

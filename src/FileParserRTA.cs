@@ -64,7 +64,7 @@ namespace MFComp
                         IsValidRec = false;
                     }
 
-                    SplittedLine = Utils.SplitCsv(strLine == "" ? new string(',', htFileFormatData.Count) : strLine);
+                    SplittedLine = Utils.SplitCsv(strLine, htFileFormatData.Count);
                     htFileData = new Hashtable();
 
                     nIndex = int.Parse(htFileFormatData["RTACODE"].ToString());

@@ -68,12 +68,12 @@ namespace MFComp
                         sbFlagMsg.Append("\r\n- All fields are blank in record.");
                         bFlag = false;
                     }
-                    saValues = Utils.SplitCsv(sData == "" ? new string(',', htFileFormatData.Count) : sData);
+                    saValues = Utils.SplitCsv(sData, htFileFormatData.Count);
                     htFileData = new Hashtable();
 
                     intColumnNo = int.Parse(htFileFormatData["SCHEMENAME"].ToString());
                     // Column numbers from the format file are 1-based. A row with fewer fields
-                    // than configured throws and ends the import for the rest of the file.
+                    // than configured reads the missing ones as empty.
                     strSchemeName = saValues[intColumnNo - 1].Trim();
                     // The scheme name has its apostrophes replaced here, which is why it is not
                     // passed through EscapeSql when the query is built.

@@ -71,13 +71,14 @@ namespace MFComp.Tests
         }
 
         [Fact]
-        public void RtaUploadGoesOnAfterABlankLineAndUpdatesAnExistingCode()
+        public void RtaUploadGoesOnAfterABlankAndAShortLineAndUpdatesAnExistingCode()
         {
             string strCode = "R" + Letters(), strCode2 = "R" + Letters();
             string[] arrResult = Upload("RTA", null, "RTA Code,RTA Name,Address1,Address2,Address3,City,State,Pin,Phone,Fax Res,Fax Office,Email,Website,Status",
-                RtaRow(strCode), "", RtaRow(strCode2));
-            Assert.Equal("3/2/1", arrResult[0]);
+                RtaRow(strCode), "", "R" + Letters() + ",Short Registrar", RtaRow(strCode2));
+            Assert.Equal("4/2/2", arrResult[0]);
             Assert.Contains("- All fields are blank in record.\r\n- RTA Code is not Provided.", arrResult[1]);
+            Assert.Contains("FOR ROW : 4 ========\r\n- Status is not Provided.", arrResult[1]);
             Assert.True(Find("MFCommonFunctions", "FindRTACode", strCode.ToLower()) && Find("MFCommonFunctions", "FindRTACode", strCode2));
             Assert.Equal("1/1/0", Upload("RTA", null, RtaRow(strCode))[0]);
         }
