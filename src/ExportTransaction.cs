@@ -311,6 +311,8 @@ namespace MFComp
                             catch (Exception er)
                             {
                                 LogWriter.WriteLog("ExportTransaction.cs", "Copy table : Unable to Copy master Transaction File ", er.ToString(), "MF");
+                                con1Export.Close();
+                                cmd1ExportData.Dispose();
                                 return false;
                             }
                         }
@@ -327,6 +329,8 @@ namespace MFComp
                     {
                         LogWriter.WriteLog("ExportTransaction.cs", "Create table", strFundCreateData, "MF");
                         LogWriter.WriteLog("ExportTransaction.cs", "Create table : Unable to Create Transaction File ", ex.ToString(), "MF");
+                        con1Export.Close();
+                        cmd1ExportData.Dispose();
                         return false;
                     }
                     OleDbConnection con2Export = new OleDbConnection();
