@@ -1,4 +1,4 @@
--- The masters uploaded from CSV (jobs J1-J10): RTA, AMC, broker codes, error codes, non-business
+-- The masters uploaded from CSV: RTA, AMC, broker codes, error codes, non-business
 -- days, plans, options, sub-options, payout mechanisms (with the web-admin bank master they are
 -- checked against) and the scheme bank accounts, kept on the scheme master (db/40-schemes.sql).
 -- Upserts with a mode: 1 = add (SELECT -1 code exists, -2 name exists), 0 = edit (-3 name used by

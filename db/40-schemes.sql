@@ -1,9 +1,9 @@
--- The scheme master (jobs J11-J15): one row per scheme with its purchase, redemption, fund, load,
+-- The scheme master: one row per scheme with its purchase, redemption, fund, load,
 -- dividend, facility (flags), SIP, SWP, STP, switch and other details, written by the scheme master
 -- import (stp_InsertUpdateSchemeMaster, then one procedure per group of details, each keyed by the
 -- scheme code) and read back by the export, SchemeDetails and MFCommonFunctions; the SIP, SWP and STP
 -- start dates per frequency; the NAV per scheme and date (NAV import); the AMFI code (AMFI mapping).
--- The scheme bank details upload (J9) and report (J37) use the deposit account columns.
+-- The scheme bank details upload and report use the deposit account columns.
 -- Values come as the import sends them: amounts as text that may hold ',' (stored as decimals),
 -- flags '1'/'0' (a Status of '' is 0, as SQL Server converts it), dates as 'MM/dd/yyyy' with or
 -- without a time, or 'dd-MMM-yyyy'. 01/01/1980 stands for "no date".
@@ -35,7 +35,7 @@ CREATE TABLE tblSchemeMaster (
   nExitLoad VARCHAR(50) NOT NULL DEFAULT '', sExitLoadInstruction TEXT NOT NULL DEFAULT '',
   sDividendDeclareDate VARCHAR(50) NOT NULL DEFAULT '', sDividendPolicy VARCHAR(255) NOT NULL DEFAULT '',
   nDivReInvestFlag INT NOT NULL DEFAULT 0, sEligibilityCode VARCHAR(50) NOT NULL DEFAULT '',
-  -- stp_InsertUpdateSchemeFundDetails; the deposit account is also set by stp_UpdateSchemeBankDetails (J9)
+  -- stp_InsertUpdateSchemeFundDetails; the deposit account is also set by stp_UpdateSchemeBankDetails
   dtLaunchDate DATETIME NOT NULL DEFAULT '1980-01-01', dtEndDate DATETIME NOT NULL DEFAULT '1980-01-01',
   sFundManagerName VARCHAR(255) NOT NULL DEFAULT '', sBenchmarkIndex VARCHAR(255) NOT NULL DEFAULT '',
   sAssetAllocationDetails TEXT NOT NULL DEFAULT '', sSchemeBankName VARCHAR(200) NOT NULL DEFAULT '',

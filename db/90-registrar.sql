@@ -1,5 +1,5 @@
--- The registrar (RTA) side: the exports of orders (J33), address changes (J34), dividend-option
--- changes (J35) and nominations (J36), and the import of the registrar's transaction feed (J32).
+-- The registrar (RTA) side: the exports of orders, address changes, dividend-option
+-- changes and nominations, and the import of the registrar's transaction feed.
 -- Dates given as text are 'MM/dd/yyyy' (fn_SchemeDate, db/40-schemes.sql); '' means none.
 
 -- Dividend-option changes of a holding (nUnitId) asked for by investors, written by the web admin
@@ -47,7 +47,7 @@ CREATE TABLE tblExportTransaction (
   nExportId BIGINT NOT NULL DEFAULT 0, sKYC VARCHAR(1) NOT NULL DEFAULT '', sPAYMEC VARCHAR(7) NOT NULL DEFAULT '',
   sPAYMECCode VARCHAR(15) NOT NULL DEFAULT '', sUSERCAMSPAYMEC VARCHAR(15) NOT NULL DEFAULT '', sMobileNo VARCHAR(35) NOT NULL DEFAULT '');
 
--- The registrar's transactions imported from its feed (J32), each against the placed order
+-- The registrar's transactions imported from its feed, each against the placed order
 -- (nTransactionSeqNo) it completes; nImportId is the import history row.
 CREATE TABLE tblImportTransaction (
   nId BIGINT AUTO_INCREMENT PRIMARY KEY, sRTATransactionNo VARCHAR(30) NOT NULL, sAMCCode VARCHAR(15) NOT NULL,
