@@ -3,7 +3,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J38: a user's access-right flags.</summary>
+    /// <summary>A user's access-right flags.</summary>
     public class AccessRightsTests
     {
         [Fact]

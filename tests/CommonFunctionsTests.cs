@@ -3,7 +3,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J41: common look-ups and reference numbers.</summary>
+    /// <summary>Common look-ups and reference numbers.</summary>
     public class CommonFunctionsTests
     {
         [Fact]

@@ -8,7 +8,7 @@ namespace MFComp.Tests
     /// <summary>The Excel and dBASE exports, read back through the library's own readers.</summary>
     public class ExportsTests
     {
-        /// <summary>J37: the schemes are placed through the scheme master import (J11).</summary>
+        /// <summary>The schemes are placed through the scheme master import.</summary>
         [Fact]
         public void SchemeBankDetailsReportListsTheAccountsOfTheAMCsSchemes()
         {

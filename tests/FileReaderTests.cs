@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J44: the generic Excel and dBASE readers.</summary>
+    /// <summary>The generic Excel and dBASE readers.</summary>
     public class FileReaderTests
     {
         [Fact]

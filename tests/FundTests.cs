@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J26: the client fund ledger (credits, debits, balances) and the order debits resting on it.</summary>
+    /// <summary>The client fund ledger (credits, debits, balances) and the order debits resting on it.</summary>
     public class FundTests
     {
         /// <summary>

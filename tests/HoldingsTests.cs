@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J28 the unit holding upload (CSV), J29 the holdings import (Excel), J40 the investor's bank and folio for an AMC.</summary>
+    /// <summary>The unit holding upload (CSV), the holdings import (Excel), and the investor's bank and folio for an AMC.</summary>
     public class HoldingsTests
     {
         private const string Header = "Client Id,Scheme Code,AMC Code,Div Reinvest,Folio No,Holding Mode,Balance Units,Avg Pur Price,Cost Value,Account No,Account Type,Bank Id,Bank Name,Branch Name,Bank City,Folio Type";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J39 the investor profile and J41 (in part) the common look-ups of masters and users.</summary>
+    /// <summary>The investor profile and some of the common look-ups of masters and users.</summary>
     public class InvestorTests
     {
         /// <summary>A new client id (10 characters, upper case, as the order upload allows).</summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J1-J10: the master uploads from CSV, each file laid out by web/Files/MFFileFormat.xml.</summary>
+    /// <summary>The master uploads from CSV, each file laid out by web/Files/MFFileFormat.xml.</summary>
     public class MastersTests
     {
         /// <summary>
@@ -142,7 +142,7 @@ namespace MFComp.Tests
             Assert.Equal(new[] { "Founders' day", "Bank holiday" }, arrHolidays);
         }
 
-        /// <summary>J7 plans, J5 options, J10 sub-options: code, name, status.</summary>
+        /// <summary>Plans, options and sub-options: code, name, status.</summary>
         [Theory]
         [InlineData("Plan", "Plan Code,Plan Name,Status")]
         [InlineData("Option", "Option Code,Option Name,Status")]
@@ -171,7 +171,7 @@ namespace MFComp.Tests
             Assert.Equal(new[] { "CHEQUE|CHEQUE|N|", "NEFT|NEFT TRANSFER|N|NEFT01" }, arrRows);
         }
 
-        /// <summary>The schemes are placed through the scheme master import (J11).</summary>
+        /// <summary>The schemes are placed through the scheme master import.</summary>
         [Fact]
         public void SchemeBankDetailsUploadSetsTheAccountOfEverySchemeOfThatName()
         {

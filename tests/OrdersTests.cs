@@ -6,7 +6,7 @@ using Xunit;
 namespace MFComp.Tests
 {
     /// <summary>
-    /// J16-J18, J23, J25 and J41 (order look-ups): orders placed, modified, loaded, cancelled and
+    /// Orders placed, modified, loaded, cancelled and
     /// rejected through the order pages' calls, on schemes of the scheme import.
     /// </summary>
     public class OrdersTests
@@ -163,7 +163,7 @@ namespace MFComp.Tests
             return WebHost.Instance.Page(strClientId, c => MFCommonFunctions.GetClientAvailableBalance(c));
         }
 
-        /// <summary>J16: the order keeps its PG reference and blocks the amount; a modify moves the block; an uncovered order is refused.</summary>
+        /// <summary>The order keeps its PG reference and blocks the amount; a modify moves the block; an uncovered order is refused.</summary>
         [Fact]
         public void PurchaseBlocksItsAmountAModifyMovesTheBlockAndAnUncoveredOneStoresNothing()
         {
@@ -190,7 +190,7 @@ namespace MFComp.Tests
             Assert.Equal(5000, Balance(strClientId));
         }
 
-        /// <summary>J23: the placed order's details, and a request loaded from it, give back its fields; an unknown order gives none.</summary>
+        /// <summary>The placed order's details, and a request loaded from it, give back its fields; an unknown order gives none.</summary>
         [Fact]
         public void PlacedOrderDetailsAndALoadedRequestGiveBackThePurchase()
         {
@@ -225,7 +225,7 @@ namespace MFComp.Tests
             }, arrResult);
         }
 
-        /// <summary>J25: a cancel and a reject set the orders' statuses and refund what they blocked, once; a cancelled order can no longer be modified.</summary>
+        /// <summary>A cancel and a reject set the orders' statuses and refund what they blocked, once; a cancelled order can no longer be modified.</summary>
         [Fact]
         public void CancelAndRejectRefundTheBlockedMoneyAndLockTheOrder()
         {
@@ -249,7 +249,7 @@ namespace MFComp.Tests
             Assert.Equal(new[] { "MF074", strCancelled, "Transaction already cancelled" }, Purchase(strClientId, arrScheme[0], arrScheme[1], 7000, strCancelled));
         }
 
-        /// <summary>J41: the look-ups of a placed purchase and switch give their fields, and their failure values for an unknown order.</summary>
+        /// <summary>The look-ups of a placed purchase and switch give their fields, and their failure values for an unknown order.</summary>
         [Fact]
         public void OrderLookUpsGiveThePlacedOrdersFieldsAndFailureValuesForAnUnknownOne()
         {
@@ -285,7 +285,7 @@ namespace MFComp.Tests
                 Purchase(strMinor, arrScheme[0], arrScheme[1], 5000).Where((x, i) => i != 1));
         }
 
-        /// <summary>J17: redemptions by units and by amount are stored against the holding (NAV 20), which they reduce; one above what is left is refused.</summary>
+        /// <summary>Redemptions by units and by amount are stored against the holding (NAV 20), which they reduce; one above what is left is refused.</summary>
         [Fact]
         public void RedemptionsByUnitsAndByAmountTakeFromTheHoldingAndOneAboveItIsRefused()
         {
@@ -315,7 +315,7 @@ namespace MFComp.Tests
             Assert.Equal("MF001", Redeem(arrHolder[0], arrScheme, arrHolder[1], 100, 0, "Y")[0]);
         }
 
-        /// <summary>J18: a switch stores both legs under one SQL transaction, the switch-in leg with its reinvest flag; cancelling it cancels both legs, and a reject then finds none.</summary>
+        /// <summary>A switch stores both legs under one SQL transaction, the switch-in leg with its reinvest flag; cancelling it cancels both legs, and a reject then finds none.</summary>
         [Fact]
         public void SwitchStoresBothLegsTogetherAndACancelTakesBoth()
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J32-J36: the registrar's files, each read back through the library's own readers.</summary>
+    /// <summary>The registrar's files, each read back through the library's own readers.</summary>
     public class RegistrarTests
     {
         /// <summary>The sheet's rows (the named columns joined by "|"), read in a page through ParserExcel.</summary>
@@ -84,7 +84,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J33: purchases placed through the purchase page, exported for a CAMS AMC (into the copied master table)
+        /// Purchases placed through the purchase page, exported for a CAMS AMC (into the copied master table)
         /// and for a KARVY AMC (with the annexure file of the investor new to KARVY), then a KARVY SIP and a capital
         /// appreciation SWP (no amount) with their MIS files; the orders are then exported (status 2) and a second
         /// export finds none.
@@ -168,7 +168,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J32: exported purchases come back in the registrar's feed: the order completed, its units held in the new
+        /// Exported purchases come back in the registrar's feed: the order completed, its units held in the new
         /// folio with the order's bank account, a mail queued; a row whose broker is not the order's fails with its reason;
         /// a SIP's first instalment in a SIP feed moves the plan to its next date.
         /// </summary>
@@ -196,7 +196,7 @@ namespace MFComp.Tests
                 Database.Sql("SELECT nRemainingDues, dtNextTransactionDate FROM tblSystematicTransactions WHERE nTransactionSeqNo = " + arrPlan[0]));
         }
 
-        /// <summary>J34: investors changed today with a folio at the AMC (placed through the unit holding upload); one without is left out.</summary>
+        /// <summary>Investors changed today with a folio at the AMC (placed through the unit holding upload); one without is left out.</summary>
         [Fact]
         public void AddressExportWritesTheChangedInvestorsWithAFolioAtTheAmc()
         {
@@ -223,7 +223,7 @@ namespace MFComp.Tests
             Assert.All(Sheet(strFile, "Address", "AMC_CODE", "TRANS_TYPE", "BROKER_CODE"), r => Assert.Equal("AB|COA|ARN-1234", r));
         }
 
-        /// <summary>J35: the AMC, its scheme and the investors through their uploads; the changes as the web admin application writes them.</summary>
+        /// <summary>The AMC, its scheme and the investors through their uploads; the changes as the web admin application writes them.</summary>
         [Fact]
         public void DividendExportWritesThePendingChangesOnceAndThenFindsNone()
         {
@@ -245,7 +245,7 @@ namespace MFComp.Tests
                 Sheet(strFile, "Dividend", "PROD_CODE", "FOLIO_NO", "FIRST_NAME", "TRXN_DATE", "MODIFY_TAG"));
         }
 
-        /// <summary>J36: as J35, with the AMC's broker code through its upload; the scheme goes out as the AMC's code.</summary>
+        /// <summary>As the dividend export, with the AMC's broker code through its upload; the scheme goes out as the AMC's code.</summary>
         [Fact]
         public void NominationExportWritesThePendingNominationsOnceAndThenFindsNone()
         {

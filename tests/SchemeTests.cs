@@ -10,7 +10,7 @@ using Xunit;
 namespace MFComp.Tests
 {
     /// <summary>
-    /// J11-J15: the scheme master import (sheets laid out by web/XMLFileFormats/SchemeFileFormat.xml) and
+    /// The scheme master import (sheets laid out by web/XMLFileFormats/SchemeFileFormat.xml) and
     /// export, SchemeDetails, the NAV and AMFI mapping imports.
     /// </summary>
     public class SchemeTests
@@ -124,7 +124,7 @@ namespace MFComp.Tests
                 + " SELECT CONCAT('STP ', sSTPFreq, ':', sSTPStartDate) FROM tblSchemeSTPDetails WHERE sSchemeCode = '" + strCode + "' ORDER BY 1;");
         }
 
-        /// <summary>J11: a DEFAULT sheet and an RMF sheet, each with a rejected row; the same scheme again takes the update path.</summary>
+        /// <summary>A DEFAULT sheet and an RMF sheet, each with a rejected row; the same scheme again takes the update path.</summary>
         [Fact]
         public void SchemeImportStoresGoodRowsLogsRejectedOnesAndUpdatesAKnownScheme()
         {
@@ -152,7 +152,7 @@ namespace MFComp.Tests
             Assert.Equal("EQUITY FUND GROWTH|GROWTH|0\n", Database.Sql("SELECT CONCAT_WS('|', sSchemeName, sOptionCode, nDivReInvestFlag) FROM tblSchemeMaster WHERE sSchemeCode LIKE 'RMF" + strRMFCode + "%'"));
         }
 
-        /// <summary>J12: the exported sheet, imported again in the DEFAULT format, gives back the same schemes, quotes in their codes included.</summary>
+        /// <summary>The exported sheet, imported again in the DEFAULT format, gives back the same schemes, quotes in their codes included.</summary>
         [Fact]
         public void ExportedSchemeMasterImportsBackToTheSameSchemes()
         {
@@ -186,7 +186,7 @@ namespace MFComp.Tests
             Assert.Equal(strBefore, Database.Sql(strQuery));
         }
 
-        /// <summary>J13: SchemeDetails gives the imported limits, flags and dates; the scheme look-ups give its codes and its option only for its AMC.</summary>
+        /// <summary>SchemeDetails gives the imported limits, flags and dates; the scheme look-ups give its codes and its option only for its AMC.</summary>
         [Fact]
         public void SchemeDetailsGiveTheImportedLimitsFlagsAndDates()
         {
@@ -218,7 +218,7 @@ namespace MFComp.Tests
                 "1/15 Single/Joint Mon-Fri 3 years 2.5%", "False", strAMCSchemeCode + " P" + strAMCSchemeCode + " " + strAMCCode + " " + strCode + " TrueFalseFalse" }, arrDetails);
         }
 
-        /// <summary>J14: NAV rows are stored per date and the latest is the scheme's NAV; a row for an unknown scheme is rejected.</summary>
+        /// <summary>NAV rows are stored per date and the latest is the scheme's NAV; a row for an unknown scheme is rejected.</summary>
         [Fact]
         public void NavImportStoresTheNavsOfKnownSchemes()
         {
@@ -243,7 +243,7 @@ namespace MFComp.Tests
                 Database.Sql("SELECT dtNAVDate, nNAV, nRepurchasePrice, nSalePrice FROM tblSchemeNAV WHERE sSchemeCode = '" + strCode + "' ORDER BY 1"));
         }
 
-        /// <summary>J15: AMFI codes are stored for known schemes and found again; a row for an unknown scheme is rejected.</summary>
+        /// <summary>AMFI codes are stored for known schemes and found again; a row for an unknown scheme is rejected.</summary>
         [Fact]
         public void AmfiMappingStoresTheCodeOfKnownSchemes()
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J19-J22: SIP, STP and SWP plans with their instalments, the plan list, the alerts and the last error.</summary>
+    /// <summary>SIP, STP and SWP plans with their instalments, the plan list, the alerts and the last error.</summary>
     public class SystematicTests
     {
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -110,7 +110,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J19: a new SIP blocks its first instalment and stores the plan; a modify (mode "2") re-blocks the new
+        /// A new SIP blocks its first instalment and stores the plan; a modify (mode "2") re-blocks the new
         /// amount under the same order; the plan's next instalment blocks again; a start day outside the list is refused.
         /// </summary>
         [Fact]
@@ -148,7 +148,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J20: a new STP stores the transfer-out and transfer-in orders and the plan; the plan's next instalment
+        /// A new STP stores the transfer-out and transfer-in orders and the plan; the plan's next instalment
         /// keeps its start date; a modify after it changes the first instalment's two orders; a holding below the plan is refused.
         /// </summary>
         [Fact]
@@ -183,7 +183,7 @@ namespace MFComp.Tests
                 "TO|2|1|" + strOut + "|1000|" + strStart, "TI|2|2|" + strIn + "|1000|" + strStart }, Orders(arrResult[1]));
         }
 
-        /// <summary>J21: a new SWP stores the order and the plan; its next instalment; an amount below the scheme's SWP amount is refused.</summary>
+        /// <summary>A new SWP stores the order and the plan; its next instalment; an amount below the scheme's SWP amount is refused.</summary>
         [Fact]
         public void SwpPlanStoresTheOrderAndThePlanTakesAnInstalmentAndRefusesASmallAmount()
         {
@@ -209,7 +209,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J22: the plan list for an admin holds its users' running plans after writing off the missed
+        /// The plan list for an admin holds its users' running plans after writing off the missed
         /// instalments of a quarterly plan placed four months ago, a quarter at a time, ending a two-due one placed
         /// seven months ago at its last due and stopping a CAMS plan at its second missed instalment; the alerts of a date window for a client and, to be exported or to be
         /// placed, for an admin; a plan's last error.

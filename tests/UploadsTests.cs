@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J24 the order upload, J27 the fund upload, J30 folio maintenance, J31 the holding totals.</summary>
+    /// <summary>The order upload, the fund upload, folio maintenance and the holding totals.</summary>
     public class UploadsTests
     {
         /// <summary>
@@ -54,7 +54,7 @@ namespace MFComp.Tests
             return string.Join(",", strClientId, arrScheme[0], arrScheme[1], strType, strFolioNo, "AC" + strClientId, "HDFC", "SI", "Z", strRest, "Y");
         }
 
-        /// <summary>J27: a credit, a debit and a debit above the balance, seen in GetClientAvailableBalance.</summary>
+        /// <summary>A credit, a debit and a debit above the balance, seen in GetClientAvailableBalance.</summary>
         [Fact]
         public void FundUploadCreditsAndDebitsAndRefusesADebitAboveTheBalance()
         {
@@ -89,7 +89,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J30: an investor's folios OLD, NEW and SPARE at an AMC, each with a holding (placed through the unit holding
+        /// An investor's folios OLD, NEW and SPARE at an AMC, each with a holding (placed through the unit holding
         /// upload) and a redemption from OLD (order upload): the folio and holdings look-ups, SPARE deactivated, OLD merged
         /// into NEW with its orders (the pending one, then the history) and holdings, then the edited holding saved from the
         /// XML of the edit screen's DataSet. No call logs an error.
@@ -135,7 +135,7 @@ namespace MFComp.Tests
         }
 
         /// <summary>
-        /// J24: a purchase, a redemption, a switch, a SIP, an STP and an SWP for a funded client holding 1000 units (NAV 20), and
+        /// A purchase, a redemption, a switch, a SIP, an STP and an SWP for a funded client holding 1000 units (NAV 20), and
         /// a row that validation refuses: the counters, the orders and plans stored, the money blocked, the reasons logged.
         /// </summary>
         [Fact]
@@ -209,7 +209,7 @@ namespace MFComp.Tests
                 Database.Sql("SELECT sSchemeCode, nPrice FROM tblTransactionRequests WHERE sTransactionType = 'P' AND sUserId IN ('" + strClientId + "', '" + strNew + "') ORDER BY nTransactionSeqNo"));
         }
 
-        /// <summary>J31: the totals of a holding taken in (100 units at 10) and a purchase and a redemption of 10 units (NAV 20) placed by the order upload; none for an unknown user.</summary>
+        /// <summary>The totals of a holding taken in (100 units at 10) and a purchase and a redemption of 10 units (NAV 20) placed by the order upload; none for an unknown user.</summary>
         [Fact]
         public void UserHoldingTotalsCountHoldingsAndOrders()
         {

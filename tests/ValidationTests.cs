@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MFComp.Tests
 {
-    /// <summary>J42: field and date validation, and the Utils helpers the jobs rest on.</summary>
+    /// <summary>Field and date validation, and the Utils helpers the jobs rest on.</summary>
     public class ValidationTests
     {
         [Fact]
