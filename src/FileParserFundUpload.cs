@@ -243,14 +243,14 @@ namespace MFComp
                                         {
                                             // The balance source depends on the user type: the
                                             // ODIN connection for ODIN users and the PG connection
-                                            // for others. The 2 and the group id are passed
-                                            // through as they are.
-                                            dbAmount = objFunds.ProductBalance(MFCommonFunctions.ODINConnString(), strClientID, 2, strGroupId);
+                                            // for others. The group id is passed through as it
+                                            // is.
+                                            dbAmount = objFunds.ProductBalance(MFCommonFunctions.ODINConnString(), strClientID, (int)ProductConstants.MUTUALFUND, strGroupId);
                                         }
                                         else
                                         {
 
-                                            dbAmount = objFunds.ProductBalance(MFCommonFunctions.PGConnString(), strClientID, 2, strGroupId);
+                                            dbAmount = objFunds.ProductBalance(MFCommonFunctions.PGConnString(), strClientID, (int)ProductConstants.MUTUALFUND, strGroupId);
                                         }
 
                                         dbAmount = Utils.ConvertToRupee(dbAmount);
