@@ -1039,7 +1039,7 @@ namespace MFComp
                                             intRetVal = 0;
                                             strErrorMessage = "";
                                             strQuery = "";
-                                            int statusid = 2;
+                                            int statusid = MFConstants.C_V_PENDING_ORDER;
                                             strQuery = "exec stp_UpdateOrderStatus '" + EscapeQuote(dtExportTransactionDetails.Rows[i]["nTransactionSeqNo"].ToString()) + "'," + statusid + ",'" + EscapeQuote(strAdminId) + "'";
                                             intRecordCount = df.ExecuteQuery(strQuery, ref intRetVal, ref strErrorMessage);
                                             if (intRetVal != 0)

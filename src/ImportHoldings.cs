@@ -761,7 +761,7 @@ namespace MFComp
         {
             try
             {
-                intOrderStatus = 3;
+                intOrderStatus = MFConstants.C_V_COMPLETED_ORDER;
                 string[] sharedConnStr = null;
                 SqlConnection conn = new SqlConnection();
                 SqlTransaction tran;
@@ -896,10 +896,9 @@ namespace MFComp
 
                         string strTransactionSource;
                         strTransactionSource = "IH";
-                        // This local hides the field of the same name and carries the same value,
-                        // 3.
+                        // This local hides the field of the same name and carries the same value.
                         int intOrderStatus;
-                        intOrderStatus = 3;
+                        intOrderStatus = MFConstants.C_V_COMPLETED_ORDER;
                         sqlcomm = "exec  stp_InsertTransactionForImportUnitHolding @TransactionNo,@SchemeCode," +
                                     " @AMCCode,@UserCode," +
                                     " @FolioNo,@TransactionSource," +

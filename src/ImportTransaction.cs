@@ -551,9 +551,9 @@ namespace MFComp
                         strTransactionType = "SWP";
                     }
                 }
-                // Status 3 is written to both the transaction row and the unit holding for every
-                // imported row.
-                intOrderStatus = 3;
+                // The completed status is written to both the transaction row and the unit
+                // holding for every imported row.
+                intOrderStatus = MFConstants.C_V_COMPLETED_ORDER;
                 SqlConnection conn = new SqlConnection();
                 SqlTransaction sqlTrn = null;
                 SqlCommand cmd = new SqlCommand();
@@ -724,13 +724,13 @@ namespace MFComp
                     {
 
                         // A dematerialisation also gets its own reference row under a freshly
-                        // generated transaction number, with status 3, in addition to the imported
-                        // transaction row.
+                        // generated transaction number, with the completed status, besides the
+                        // imported transaction row.
                         if (TransactionType.Trim() == "DR")
                         {
                             string strTransactionNumber = MFCommonFunctions.GetNextTransactionRefNo();
                             string strTrasactionTypeActual = "DR";
-                            int intOrderStatusActual = 3;
+                            int intOrderStatusActual = MFConstants.C_V_COMPLETED_ORDER;
                             //**********Inserting refernce for Dematerialisation transaction***********//
                             s = "exec  stp_InsertTransactionForImportUnitHolding " + AddParameters(cmd,
                                 strTransactionNumber.Trim(), strProductCode.Trim(),

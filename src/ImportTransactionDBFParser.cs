@@ -395,7 +395,7 @@ namespace MFComp
                 {
                     if(strOrderStatus.Trim()!="")
                     {
-                        if(strOrderStatus!="2")
+                        if(strOrderStatus!=MFConstants.C_V_PENDING_ORDER.ToString())
                         {
                             sb.Append("\r\n- Only Pending orders can be imported.");
                             blnFlag=false;			
@@ -406,7 +406,7 @@ namespace MFComp
                 {
                     if(strOrderStatus.Trim()!="")
                     {
-                        if(strOrderStatus!="3")
+                        if(strOrderStatus!=MFConstants.C_V_COMPLETED_ORDER.ToString())
                         {
                             sb.Append("\r\n- No Purchase is available for which the Dividend Re-Investment can be taken place.");
                             blnFlag=false;		
