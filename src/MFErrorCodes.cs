@@ -74,11 +74,7 @@ namespace MFComp
 		/// </summary>
 		public static string STR_INVALID_SWITCH_SWITCH001_TEXT="MF018:You do not have any Units to Switch.";
 
-		/// <summary>
-		/// STR_VALID_TRANSACTION is MF001, yet the text for MF001 says the transaction is invalid.
-		/// Code and text are paired by the shared prefix, not by the field name.
-		/// </summary>
-		public static string STR_INVALID_TRANSACTION_TEXT="MF001:Invalid Transaction.";
+		public static string STR_INVALID_TRANSACTION_TEXT="MF015:Invalid Transaction.";
 		public static string STR_INVALID_SCHEME_TEXT="MF002:Invalid Scheme.";
 		public static string STR_INVALID_PURCHASE_DATE_TEXT="MF003:Invalid Purchase Date.";
 		public static string STR_INVALID_PURCHASE_TEXT="MF023:Purchase Order is not allowed for this scheme.";
