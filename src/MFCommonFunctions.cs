@@ -1453,12 +1453,12 @@ namespace MFComp
                     {
                         // An order that carries units counts those units directly. An order with
                         // zero units is counted as amount divided by price, rounded to four
-                        // places.
+                        // places, and one whose price is not set counts none.
                         if (Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nUnits"].ToString()) != 0)
                         {
                             dbOrderHoldings = dbOrderHoldings + Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nUnits"].ToString());
                         }
-                        else
+                        else if (Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nPrice"].ToString()) > 0)
                         {
                             dbOrderHoldings = dbOrderHoldings + Math.Round((Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nAmount"].ToString()) / (Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nPrice"].ToString()))), 4);
                         }
@@ -1531,12 +1531,12 @@ namespace MFComp
                     for (int rowCount = 0; rowCount < dsResult.Tables[1].Rows.Count; rowCount++)
                     {
                         // Same rule as the overload without a folio: a nonzero unit count is used
-                        // as is, otherwise amount divided by price, rounded to four places.
+                        // as is, otherwise amount divided by a set price, rounded to four places.
                         if (Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nUnits"].ToString()) != 0)
                         {
                             dbOrderHoldings = dbOrderHoldings + Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nUnits"].ToString());
                         }
-                        else
+                        else if (Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nPrice"].ToString()) > 0)
                         {
                             dbOrderHoldings = dbOrderHoldings + Math.Round((Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nAmount"].ToString()) / (Convert.ToDouble(dsResult.Tables[1].Rows[rowCount]["nPrice"].ToString()))), 4);
                         }

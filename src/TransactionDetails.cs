@@ -766,18 +766,18 @@ namespace MFComp
 							else
 							{
 								// With no close flag, a positive unit count wins over the amount;
-								// when both are zero or less the holdings stay unchanged and the
-								// modified units keep their earlier value.
+								// when both are zero or less, or the price is not set, the holdings
+								// stay unchanged and the modified units keep their earlier value.
 								if(Units > 0)
 								{
 									dblUnitHoldings = dblUnitHoldings +  Units;
 									dblModifiedUnits = Units;
 								}
-								else if(Amount > 0)
+								else if(Amount > 0 && Price > 0)
 								{
-                                    // Amount-only order: units are estimated from the order price,
-                                    // rounded to 4 places. Example: 1000 / 37.5 = 26.6667 units. A
-                                    // zero price gives Infinity or NaN and no exception.
+                                    // Amount-only order with a price: units are estimated from the
+                                    // order price, rounded to 4 places. Example: 1000 / 37.5 =
+                                    // 26.6667 units.
                                     dblModifiedUnits = System.Math.Round(Convert.ToDouble(Amount) / Convert.ToDouble(Price), 4);
 									dblUnitHoldings = dblUnitHoldings + dblModifiedUnits;
                                 }

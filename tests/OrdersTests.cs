@@ -300,6 +300,16 @@ namespace MFComp.Tests
             // 100 - 30 - 1000 / 20 leaves 20 units worth 400.
             string[] arrOver = { Redeem(arrHolder[0], arrScheme, arrHolder[1], 25, 0)[0], Redeem(arrHolder[0], arrScheme, arrHolder[1], 0, 600)[0] };
             Assert.Equal(new[] { MFErrorCodes.STR_INVALID_REDEEM_REDEEM002, MFErrorCodes.STR_INVALID_REDEEM_REDEEM004 }, arrOver);
+
+            // The amount order's details add its units back at its price; while its price is not set it takes no units.
+            Func<string> fnDetails = () => WebHost.Instance.Page(arrAmount[1], n =>
+            {
+                TransactionDetails objDetails = new TransactionDetails(n);
+                return string.Join("|", objDetails.ModifiedUnits, objDetails.UnitHoldings, objDetails.HoldingsValue);
+            });
+            Assert.Equal("50|70|1400", fnDetails());
+            Database.Sql("UPDATE tblTransactionRequests SET nPrice = 0 WHERE nTransactionSeqNo = " + arrAmount[1]);
+            Assert.Equal("0|70|1400", fnDetails());
             Assert.Equal("2\n", Database.Sql("SELECT COUNT(*) FROM tblTransactionRequests WHERE sUserId = '" + arrHolder[0] + "' AND sTransactionType = 'R'"));
         }
 
