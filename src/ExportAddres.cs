@@ -32,6 +32,8 @@ namespace MFComp
         public bool ExportAddresses(string strAMCCode, string dtFromDate, string dtToDate, string strAdminId,
                                      string strExcelFilePath, string strExcelFileName, string strUserId)
         {
+            OleDbConnection objOleDbConnection = new OleDbConnection();
+            OleDbCommand objOleDbCommand = new OleDbCommand();
             try
             {
                 // Reset per call, including intNoOfRecords, so each call counts only its own rows.
@@ -78,8 +80,6 @@ namespace MFComp
                     return false;
                 }
 
-                OleDbConnection objOleDbConnection = new OleDbConnection();
-                OleDbCommand objOleDbCommand = new OleDbCommand();
                 // The Jet 4.0 provider with Excel 8.0 writes an .xls workbook. HDR=YES makes the
                 // first row hold the column names used by the INSERTs.
                 string strConnection = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + strExcelFilePath + ";" + "Extended Properties=\"Excel 8.0;HDR=YES;\"";
@@ -248,6 +248,8 @@ namespace MFComp
             catch (Exception ex)
             {
                 LogWriter.WriteLog("ExportAddress.cs", "ExportAddresses()", ex.ToString(), "MF");
+                objOleDbConnection.Close();
+                objOleDbCommand.Dispose();
                 return false;
             }
         }

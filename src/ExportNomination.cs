@@ -31,6 +31,8 @@ namespace MFComp
         /// </summary>
         public bool ExportNominations(string strAMCCode, string strAdminId, string strExcelFilePath, string strExcelFileName )
         {
+            OleDbConnection objCon = new OleDbConnection();
+            OleDbCommand objCmd = new OleDbCommand();        
             try
             {
                 intRetVal = 0;
@@ -86,16 +88,14 @@ namespace MFComp
                 }
 
                 //Opening CONOLEDB
-                OleDbConnection objCon = new OleDbConnection();
-                OleDbCommand objCmd = new OleDbCommand();        
                  // Writing values to excelfile.
 
                 string connection = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + strExcelFilePath + ";Extended Properties=\"Excel 8.0;HDR=YES;\"";
                 objCon.ConnectionString = connection;
                 objCon.Open();
 
-                // These two AMC codes return false after the Excel connection has been opened, and
-                // the connection is not closed on this path.
+                // These two AMC codes return false after the Excel connection has been opened; the
+                // finally below closes it.
                 if (strAMCCode == "FRANKLIN")
                 {
                     return false;                    
@@ -208,6 +208,11 @@ namespace MFComp
             {
                 MFComp.Component.LogWriter.WriteLog("ExportNomination.cs", "ExportNominations()", e.ToString(), "MF");
                 return false;
+            }
+            finally
+            {
+                objCon.Close();
+                objCmd.Dispose();
             }
         }
 

@@ -23,6 +23,8 @@ namespace MFComp
 
         public bool ExportMaster(string strExcelFilePath, string strExcelFileName)
         {
+            OleDbConnection oConnection = new OleDbConnection();
+            OleDbCommand oCommand = new OleDbCommand();
             try
             {
                 intRetVal = 0;
@@ -48,8 +50,6 @@ namespace MFComp
                     return false;
                 }
 
-                OleDbConnection oConnection = new OleDbConnection();
-                OleDbCommand oCommand = new OleDbCommand();
                 oCommand.CommandTimeout=0;
 
                 string cnnstr = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + strExcelFilePath + ";Extended Properties=\"Excel 8.0;HDR=YES;\"";
@@ -135,6 +135,8 @@ namespace MFComp
             }
             finally
             {
+                oConnection.Close();
+                oCommand.Dispose();
                 if (df != null)
                     if(df.IsConnected)
                         df.CloseConnection();
