@@ -148,7 +148,7 @@ namespace MFComp
                                 if (dtTmpRecord.Rows.Count > 0)
                                 {
                                     // Every matching scheme code gets the same account. A failed
-                                    // update is only logged and the row still counts as a success.
+                                    // update fails the row.
                                     for (int iCount = 0; iCount < dtTmpRecord.Rows.Count; iCount++)
                                     {
                                         string strExecSQLString = "";
@@ -165,9 +165,17 @@ namespace MFComp
                                         if (intTmpRetVal != 0)
                                         {
                                             LogWriter.WriteLog("FileParserSchemeBankDetails.cs", "stp_UpdateSchemeBankDetails" , strTmpRetMessage, "MF");
+                                            bFlag = false;
                                         }
                                     }
-                                    SucessRecords++;
+                                    if (bFlag)
+                                        SucessRecords++;
+                                    else
+                                    {
+                                        FailedRecords++;
+                                        sbFlagMsg.Append("\r\n- An Error occurred while processing Import.");
+                                        LogWriter.WriteLogEndUser(TimeStamp, sbFlagMsg.ToString());
+                                    }
                                 }
                                 else
                                 {
