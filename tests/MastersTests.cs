@@ -113,10 +113,11 @@ namespace MFComp.Tests
         [Fact]
         public void ErrorCodeUploadLogsBlankLinesAsItselfAndRefusesATakenDescription()
         {
-            string strCode = "E" + Letters(), strCode2 = "E" + Letters(), strCode3 = "E" + Letters(), strTaken = "Bad amount " + Letters();
-            string[] arrResult = Upload("ErrorCode", null, "Error Code,Error Description,Status", strCode + ",Bad folio " + Letters() + ",1", "", strCode2 + "," + strTaken + ",0");
-            Assert.Equal("3/2/1", arrResult[0]);
+            string strCode = "E" + Letters(), strCode2 = "E" + Letters(), strCode3 = "E" + Letters(), strShort = "E" + Letters(), strTaken = "Bad amount " + Letters();
+            string[] arrResult = Upload("ErrorCode", null, "Error Code,Error Description,Status", strCode + ",Bad folio " + Letters() + ",1", "", strShort, strCode2 + "," + strTaken + ",0");
+            Assert.Equal("4/2/2", arrResult[0]);
             Assert.Contains("Process: Import Error Code  Error Message: All fields are blank in record. Import Failed", arrResult[1]);
+            Assert.Contains("For ERROR Code " + strShort.ToUpper() + ": Error Description is not Provided.Import Failed", arrResult[1]);
             Assert.True(Find("FileParserErrorCode", "FindErrorCodeCode", strCode.ToLower()));
             arrResult = Upload("ErrorCode", null, strCode + ",Folio mismatch " + Letters() + ",1", strCode3 + "," + strTaken + ",1");
             Assert.Equal("2/1/1", arrResult[0]);
@@ -179,9 +180,11 @@ namespace MFComp.Tests
             SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "G", "SchemeName=" + strName);
             SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "D", "SchemeName=" + strName);
             SchemeTests.ImportScheme(strAMCCode, "SchemeCode=" + strAMCCode + "X", "SchemeName=DEBT FUND");
-            string[] arrResult = Upload("SchemeBankDetails", strAMCCode, "SCHEME NAME,ACCOUNT NO,BANK NAME", strName.ToLower() + ",00123,State Bank", "", "Debt Fund,00456,City Bank");
-            Assert.Equal("3/2/1", arrResult[0]);
+            string[] arrResult = Upload("SchemeBankDetails", strAMCCode, "SCHEME NAME,ACCOUNT NO,BANK NAME", strName.ToLower() + ",00123,State Bank", "", "Debt Fund,00456,City Bank",
+                "Debt Fund,00789");
+            Assert.Equal("4/2/2", arrResult[0]);
             Assert.Contains("- All fields are blank in record.\r\n-Scheme Name is not Provided.", arrResult[1]);
+            Assert.Contains("FOR ROW : 5 ========\r\n- Bank Name is not Provided.", arrResult[1]);
             Assert.Equal(strAMCCode + "D\t00123\tState Bank\n" + strAMCCode + "G\t00123\tState Bank\n" + strAMCCode + "X\t00456\tCity Bank\n",
                 Database.Sql("SELECT sSchemeCode, sSchemeBankAccountNo, sSchemeBankName FROM tblSchemeMaster WHERE sAMCCode = '" + strAMCCode + "' ORDER BY 1"));
         }
