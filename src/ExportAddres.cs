@@ -160,8 +160,6 @@ namespace MFComp
                     if (intNoOfRecords <= 0)
                     {
                         strErrMessage = "No Records found.";
-                        objOleDbConnection.Close();
-                        objOleDbCommand.Dispose();
                         return false;
                     }
                     objOleDbConnection.Close();
@@ -230,16 +228,14 @@ namespace MFComp
                     if (intNoOfRecords <= 0)
                     {
                         strErrMessage = "No Records found.";
-                        objOleDbConnection.Close();
-                        objOleDbCommand.Dispose();
                         return false;
                     }
                     objOleDbConnection.Close();
                     objOleDbCommand.Dispose();
                 }
 
-                // Repeats the close and dispose from the branches. This is the only close on the
-                // FRANKLIN path.
+                // Repeats the close and dispose from the branches, as the finally below does
+                // again on every path.
                 objOleDbConnection.Close();
                 objOleDbCommand.Dispose();
                 return true;
@@ -248,9 +244,12 @@ namespace MFComp
             catch (Exception ex)
             {
                 LogWriter.WriteLog("ExportAddress.cs", "ExportAddresses()", ex.ToString(), "MF");
+                return false;
+            }
+            finally
+            {
                 objOleDbConnection.Close();
                 objOleDbCommand.Dispose();
-                return false;
             }
         }
 
